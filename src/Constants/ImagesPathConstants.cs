@@ -1,0 +1,8 @@
+namespace BookStore.Constants
+{
+    public class ImagesPathConstants
+    {
+
+        public const string vedioImageSource = "Videoicon.png";
+    }
+}
