@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Threading.Tasks;
+using BookStore.Constants;
 using BookStore.Extensions;
 using BookStore.Model;
 using BookStore.Repository;
@@ -59,7 +60,7 @@ namespace BookStore.Bll
         /// </summary>
         public async Task<AppData> GetAppData()
         {
-            var url = "http://203.0.113.10:9092/Api/App/GetAppData";
+            var url = ApiConstants.BaseWCFUrl + ApiConstants.GetAppData;
             try
             {
                 var lst = await _genericRepository.GetAsync<AppData>(url, "");
@@ -79,7 +80,7 @@ namespace BookStore.Bll
         /// </summary>
         public async Task<bool> InsertFeedBack(FeedBack b)
         {
-            var url = "http://203.0.113.10:9092/Api/App/InsertFeedBack";
+            var url = ApiConstants.BaseWCFUrl + ApiConstants.InsertFeedBack;
             try
             {
                 var inserted = await _genericRepository.PostAsync<FeedBack, bool>(url, b, "");
@@ -97,7 +98,7 @@ namespace BookStore.Bll
 
         public async Task<bool> Insertlog(Log b)
         {
-            var url = "http://203.0.113.10:9092/Api/App/InserLog";
+            var url = ApiConstants.BaseWCFUrl + ApiConstants.InsertLog;
             // The saved UserID overwrites whatever ID the caller set, so every log is tagged with
             // the stored user; with no saved user the caller's ID is kept.
             if (Preferences.ContainsKey("UserID"))
@@ -120,7 +121,7 @@ namespace BookStore.Bll
 
         public async Task<bool> InsertError(AppError b)
         {
-            var url = "http://203.0.113.10:9092/Api/App/InserError";
+            var url = ApiConstants.BaseWCFUrl + ApiConstants.InsertError;
             try
             {
                 var inserted = await _genericRepository.PostAsync<AppError, bool>(url, b, "");
@@ -141,7 +142,7 @@ namespace BookStore.Bll
 
         public async Task<IEnumerable<Advertisement>> GetAdv()
         {
-            var url = "http://203.0.113.10:9092/Api/App/GetAdvs";
+            var url = ApiConstants.BaseWCFUrl + ApiConstants.GetADV;
             // Unlike the Insert methods there is no try/catch here, so a failing request throws to
             // the caller instead of returning null.
             var lst = await _genericRepository.GetAsync<List<Advertisement>>(url, "");
@@ -161,7 +162,7 @@ namespace BookStore.Bll
         public async Task<IEnumerable<Notification>> GetNotifications(string userid)
         {
             // The user id is appended to the query string as given, without encoding.
-            var url = "http://203.0.113.10:9092/Api/Notification/GetNotifications?userid=" + userid;
+            var url = ApiConstants.BaseWCFUrl + ApiConstants.GetNotifications + userid;
             // No try/catch here either; errors from the request reach the caller.
             var lst = await _genericRepository.GetAsync<List<Notification>>(url, "");
             // On a null result the earlier notifications are kept and returned unchanged.
@@ -177,7 +178,7 @@ namespace BookStore.Bll
         public async Task<bool> InsertDevice(DeviceData p)
 
         {
-            var url = "http://203.0.113.10:9092/Api/App/SaveDvice?id=0";
+            var url = ApiConstants.BaseWCFUrl + ApiConstants.SaveDevice + "0";
             try
             {
                 var inserted = await _genericRepository.PostAsync<DeviceData, bool>(url, p, "");

@@ -4,6 +4,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Net.Http;
 using System.Threading.Tasks;
+using BookStore.Constants;
 using BookStore.Extensions;
 using BookStore.Model;
 using BookStore.Repository;
@@ -278,7 +279,7 @@ namespace BookStore.Bll
         #region Host
         public async Task<IEnumerable<Book>> SearchBooks(string srch, int skp = 0, int no = 0)
         {
-            string URL = "http://203.0.113.10:9092/Api/Book/SearchBooks?srch=" + Uri.EscapeDataString(srch ?? string.Empty) + "&pageno=" + skp + "&noofrows=" + no;
+            string URL = ApiConstants.BaseWCFUrl + ApiConstants.SearchBook + Uri.EscapeDataString(srch ?? string.Empty) + "&pageno=" + skp + "&noofrows=" + no;
             var response = await _genericRepository.GetAsync<List<Book>>(URL, "");
             if (response != null)
             {
@@ -288,7 +289,7 @@ namespace BookStore.Bll
         }
         public async Task<IEnumerable<Book>> GetLatesBooks(int skp = 0, int no = 0)
         {
-            string URL = "http://203.0.113.10:9092/Api/Book/GetLatestBooks?pageno=" + skp + "&noofrows=" + no;
+            string URL = ApiConstants.BaseWCFUrl + ApiConstants.GetLatestBook + skp + "&noofrows=" + no;
             var response = await _genericRepository.GetAsync<List<Book>>(URL, "");
             if (response != null)
             {
@@ -298,7 +299,7 @@ namespace BookStore.Bll
         }
         public async Task<IEnumerable<Book>> FilterBooks(BookFilter f, int skp = 0, int no = 0)
         {
-            string URL = "http://203.0.113.10:9092/Api/Book/FilterBook?pageno=" + skp + "&noofrows=" + no;
+            string URL = ApiConstants.BaseWCFUrl + ApiConstants.FilterBook + skp + "&noofrows=" + no;
             try
             {
                 var response = await _genericRepository.PostAsync<BookFilter, IEnumerable<Book>>(URL, f, "");
@@ -317,13 +318,13 @@ namespace BookStore.Bll
 
         public async Task<Book> GetBookDetails(string id, string userid)
         {
-            string URL = "http://203.0.113.10:9092/Api/Book/GetBookDetails?id=" + id + "&userid=" + userid;
+            string URL = ApiConstants.BaseWCFUrl + ApiConstants.getBook + id + "&userid=" + userid;
             return await _genericRepository.GetAsync<Book>(URL, "");
         }
 
         public async Task<IEnumerable<Book>> GetMyBooks(string custid, int skp, int no)
         {
-            string URL = "http://203.0.113.10:9092/Api/Book/GetCustomerBooks?custid=" + custid + "&pageno=" + skp + "&noofrows=" + no;
+            string URL = ApiConstants.BaseWCFUrl + ApiConstants.GetMyBooks + custid + "&pageno=" + skp + "&noofrows=" + no;
             var response = await _genericRepository.GetAsync<List<Book>>(URL, "");
             if (response != null)
             {
@@ -334,7 +335,7 @@ namespace BookStore.Bll
 
         public async Task<bool> InsertBook(Book b)
         {
-            string URL = "http://203.0.113.10:9092/Api/Book/InsertBook";
+            string URL = ApiConstants.BaseWCFUrl + ApiConstants.SaveBook;
             try
             {
                 return await _genericRepository.PostAsync<Book, bool>(URL, b, "");
@@ -348,7 +349,7 @@ namespace BookStore.Bll
 
         public async Task<bool> UpdateBook(Book b)
         {
-            string URL = "http://203.0.113.10:9092/Api/Book/UpdateBook";
+            string URL = ApiConstants.BaseWCFUrl + ApiConstants.UpdateBook;
             try
             {
                 return await _genericRepository.PostAsync<Book, bool>(URL, b, "");
@@ -368,7 +369,7 @@ namespace BookStore.Bll
             {
                 multiPartContent.Add(new StreamContent(files[i].GetStream()), "\"file\"", "\"" + files[i].Path + "\"");
             }
-            string URL = "http://203.0.113.10:9092/Api/Book/SaveBookImages?ownerid=" + ownerid;
+            string URL = ApiConstants.BaseWCFUrl + ApiConstants.SaveBookFiles + ownerid;
             try
             {
                 using (var client = new HttpClient())
@@ -394,7 +395,7 @@ namespace BookStore.Bll
             string jsonResult = string.Empty;
             var multiPartContent = new MultipartFormDataContent();
             multiPartContent.Add(new StreamContent(file.GetStream()), "\"file\"", "\"" + file.Path + "\"");
-            string URL = "http://203.0.113.10:9092/Api/Book/SaveBookImage?ownerid=" + ownerid;
+            string URL = ApiConstants.BaseWCFUrl + ApiConstants.SaveBookFile + ownerid;
             try
             {
                 using (var client = new HttpClient())
@@ -418,7 +419,7 @@ namespace BookStore.Bll
 
         public async Task<bool> DeleteBook(string custid, string bid)
         {
-            string URL = "http://203.0.113.10:9092/Api/Book/DeleteCustomerBook?custid=" + custid + "&bid=" + bid;
+            string URL = ApiConstants.BaseWCFUrl + ApiConstants.DeleteBook + custid + "&bid=" + bid;
             try
             {
                 return await _genericRepository.GetAsync<bool>(URL, "");
@@ -438,7 +439,7 @@ namespace BookStore.Bll
             {
                 multiPartContent.Add(new StreamContent(files[i].GetStream()), "\"file\"", "\"" + files[i].Path + "\"");
             }
-            string URL = "http://203.0.113.10:9092/Api/Book/UpdateBookImages?ownerid="+ownerid+"&urls="+urls;
+            string URL = ApiConstants.BaseWCFUrl + ApiConstants.UpdateBookImages+ownerid+"&urls="+urls;
             try
             {
                 using (var client = new HttpClient())
@@ -464,7 +465,7 @@ namespace BookStore.Bll
             string jsonResult = string.Empty;
             var multiPartContent = new MultipartFormDataContent();
             multiPartContent.Add(new StreamContent(file.GetStream()), "\"file\"", "\"" + file.Path + "\"");
-            string URL = "http://203.0.113.10:9092/Api/Book/UpdateBookImage?ownerid=" + ownerid;
+            string URL = ApiConstants.BaseWCFUrl + ApiConstants.UpdateBookImage + ownerid;
             try
             {
                 using (var client = new HttpClient())
@@ -488,7 +489,7 @@ namespace BookStore.Bll
 
         public async Task<IEnumerable<Book>> GetFavsBooks(string custid, int skp, int no)
         {
-            string URL = "http://203.0.113.10:9092/Api/Book/GetCustomerFavs?custid=" + custid + "&pageno=" + skp + "&noofrows=" + no;
+            string URL = ApiConstants.BaseWCFUrl + ApiConstants.GetFavBooks + custid + "&pageno=" + skp + "&noofrows=" + no;
             var response = await _genericRepository.GetAsync<List<Book>>(URL, "");
             if (response != null)
             {
@@ -499,13 +500,13 @@ namespace BookStore.Bll
 
         public async Task<BookISBN> GetBookByISBN(string ISBN)
         {
-            string URL = "http://203.0.113.10:9092/Api/Book/GetBookByISBN?isbn=" + ISBN;
+            string URL = ApiConstants.BaseWCFUrl + ApiConstants.GetBookByISBN + ISBN;
             return await _genericRepository.GetAsync<BookISBN>(URL, "");
         }
 
         public async Task<IEnumerable<Request>> GetCustomerRequests(string custid)
         {
-            string URL = "http://203.0.113.10:9092/Api/Book/GetCustomerRequests?userid=" + custid;
+            string URL = ApiConstants.BaseWCFUrl + ApiConstants.GetCustomerRequests + custid;
             var response = await _genericRepository.GetAsync<List<Request>>(URL, "");
             if (response != null)
             {
@@ -515,7 +516,7 @@ namespace BookStore.Bll
         }
         public async Task<bool> DeleteCustomerRequest(string isbn, string custid,string id)
         {
-            string URL = "http://203.0.113.10:9092/Api/Book/DeleteCustomerRequest?isbn=" + isbn + "&id=" + id + "&userid=" + custid;
+            string URL = ApiConstants.BaseWCFUrl + ApiConstants.DeleteCustomerRequest + isbn + "&id=" + id + "&userid=" + custid;
             try
             {
                 return await _genericRepository.GetAsync<bool>(URL, "");
@@ -527,7 +528,7 @@ namespace BookStore.Bll
         }
         public async Task<bool> InsertRequest(Request b)
         {
-            string URL = "http://203.0.113.10:9092/Api/Book/InsertRequest";
+            string URL = ApiConstants.BaseWCFUrl + ApiConstants.InsertRequest;
             try
             {
                 return await _genericRepository.PostAsync<Request, bool>(URL, b, "");

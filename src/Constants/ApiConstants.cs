@@ -2,7 +2,7 @@ namespace BookStore.Constants
 {
     public class ApiConstants
     {
-        public const string BaseWCFUrl = "http://203.0.113.10:9092/Api/";
+        public static string BaseWCFUrl = "http://203.0.113.10:9092/Api/";
         public const string GetSubjects = "Lookup/GetSubjects?x=0";
         public const string GetGrades = "Lookup/GetGrades";
         public const string GetMainClassification = "Classifications/GetMainClass";
@@ -15,7 +15,7 @@ namespace BookStore.Constants
         public const string FilterBook = "Book/FilterBook?pageno=";
         public const string getBook = "Book/GetBookDetails?id=";
         public const string AddBook = "Book/InsertBook";
-        public const string GetLatestBooksURL = "http://203.0.113.10:9092/books/index";
+        public static string GetLatestBooksURL = "http://203.0.113.10:9092/books/index";
         public const string GetShareEndpoint = "App/GetShareURl";
         public const string AddFavEndpoint = "Book/InserCustomerFav?custid=";
         public const string SearchSchools = "Lookup/SearchSchools?srch=";

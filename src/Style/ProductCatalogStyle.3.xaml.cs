@@ -10,6 +10,8 @@ namespace BookStore.Style
         /// </summary>
         private sealed partial class gy
         {
+            internal object[] parentValues;
+            internal ProductCatalogStyle root;
             /// <summary>
             /// Builds a fresh toolbar on every call, so each templated item gets its own controls
             /// and bindings.

@@ -94,7 +94,7 @@ namespace BookStore.Style
                 }
             };
 
-            HeaderTemplateLoader headerTemplateLoader = new HeaderTemplateLoader();
+            gy headerTemplateLoader = new gy();
             DataTemplate headerDataTemplate = new DataTemplate(headerTemplateLoader.LoadDataTemplate);
             headerTemplateLoader.parentValues = new object[] { headerDataTemplate, this };
             headerTemplateLoader.root = this;

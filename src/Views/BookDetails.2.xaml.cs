@@ -1,8 +1,5 @@
 using BookStore.Bll;
 using BookStore.Model;
-using BookStore.Views.Library;
-using BookStore.Dll;
-using SQLite;
 using System;
 using System.Linq;
 using Xamarin.Essentials;
@@ -13,7 +10,6 @@ using Plugin.Media;
 using Plugin.FirebasePushNotification;
 using Plugin.Connectivity;
 using ZXing.Net.Mobile.Forms;
-using Polly;
 using System.Net.Http;
 using FFImageLoading.Forms;
 

@@ -4,11 +4,9 @@ using BookStore.Helpers;
 using BookStore.Model;
 using BookStore.ViewModel;
 using Syncfusion.ListView.XForms;
-using Syncfusion.ListView.XForms.Control;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using BookStore.Stores;
 namespace BookStore.Views
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]

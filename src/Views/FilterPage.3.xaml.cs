@@ -2,12 +2,9 @@ using System;
 using BookStore.Bll;
 using BookStore.Extensions;
 using BookStore.Model;
-using BookStore.ViewModels;
 using Syncfusion.Buttons.XForms;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Plugin.Settings;
-using BookStore.Handler;
 
 namespace BookStore.Views
 {

@@ -1,7 +1,6 @@
 using BookStore.Bll;
 using BookStore.Model;
 using BookStore.Views;
-using BookStore.ViewsModel;
 using Plugin.FirebasePushNotification;
 using Syncfusion.SfBusyIndicator.XForms;
 using System;

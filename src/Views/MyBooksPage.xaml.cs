@@ -74,7 +74,7 @@ namespace BookStore.Views
                     Bookbll p = new Bookbll();
                     // Sends the book ID and the stored user ID; if no user ID is stored, 0 is
                     // sent.
-                    BookDetail d = await p.GetBookDetails(detail.ID.ToString(), Preferences.Get("UserID", 0).ToString());
+                    Book d = await p.GetBookDetails(detail.ID.ToString(), Preferences.Get("UserID", 0).ToString());
                     AddBookPage pa = new AddBookPage(d);
                     // After the edit page raises its callback, the list is rebuilt so changes
                     // show.

@@ -4,7 +4,6 @@ using System.Linq;
 using Xamarin.Forms;
 using BookStore.ViewModel;
 using BookStore.Helpers;
-using BookStore.Interface;
 using Xamarin.Essentials;
 using BookStore.Bll;
 using BookStore.Model;

@@ -314,5 +314,11 @@ namespace BookStore.Views
             await Navigation.PushModalAsync(new ModalPages.UserAgrreemntPage());
 
         }
+
+        // The "Login" toolbar item: back to the sign-in page this page was opened from.
+        async void ToolbarItem_Clicked(object sender, EventArgs e)
+        {
+            await Navigation.PopAsync();
+        }
     }
 }

@@ -1,12 +1,9 @@
 using System;
-using BookStore.Pages;
 using BookStore.Contracts.Services.General;
 using BookStore.Contracts;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using BookStore.Bll;
-using BookStore.Model.General;
-using BookStore.Shared;
 
 namespace BookStore.Views.ModalPages
 {

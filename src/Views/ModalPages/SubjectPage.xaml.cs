@@ -2,7 +2,6 @@ using System;
 using BookStore.Bll;
 using BookStore.Contracts.Services.General;
 using BookStore.Model;
-using BookStore.Utilities;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -3,7 +3,6 @@ using BookStore.Bll;
 using BookStore.Model;
 using BookStore.Models;
 using FFImageLoading.Forms;
-using Plugin.Settings;
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

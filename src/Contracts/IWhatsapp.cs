@@ -1,0 +1,7 @@
+namespace BookStore.Contracts.Services.General
+{
+    public interface IWhatsapp
+    {
+        void sendMessage(string number);
+    }
+}

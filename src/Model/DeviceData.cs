@@ -1,0 +1,7 @@
+namespace BookStore.Model
+{
+    public class DeviceData
+    {
+        public string DeviceMEMI { get; set; }
+    }
+}

@@ -1,0 +1,6 @@
+namespace BookStore.Model
+{
+    public class FeedBack
+    {
+    }
+}
