@@ -17,6 +17,7 @@ namespace BookStore.ViewModel
     public class ProductListViewModel : INotifyPropertyChanged
     {
         int totalItems;
+        BookFilter filter;
         public ObservableCollection<Book> Products { get; set; }
         public Command<object> LoadMoreItemsCommand { get; set; }
         bool isBusy;
@@ -81,6 +82,7 @@ namespace BookStore.ViewModel
         {
             this.EnableLoadMore = LoadMoreOption.AutoOnScroll;
             this.Products = new ObservableCollection<Book>();
+            filter = f;
             AddProducts(1, 10, f);
             LoadMoreItemsCommand = new Command<object>(this.LoadMoreItems, CanLoadMoreItems);
             tapCommand = new Command(OnItemTapped);
@@ -112,7 +114,10 @@ namespace BookStore.ViewModel
             // Count is trimmed so the last request never asks for more than the remaining books.
             int Count = (startindex + 10) >= totalItems ? totalItems - startindex : 10;
             int Index = ((startindex + 1) / 10) + 1;
-            AddProducts(Index, Count);
+            if (filter == null)
+                AddProducts(Index, Count);
+            else
+                AddProducts(Index, Count, filter);
             IsBusy = false;
         }
 

@@ -408,7 +408,7 @@ namespace BookStore.Views
                     if (book.SubjectsID == 0) {
                         pnksubject.IsVisible = false;
                         stkgradesubject.IsVisible = false;
-                        lblsubeject.Text = "0";
+                        lblsubjectid.Text = "0";
                     }
                     else {
                         pnksubject.IsVisible = true;

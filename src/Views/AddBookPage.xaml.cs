@@ -534,7 +534,7 @@ namespace BookStore.Views
                 {
 
 
-                    if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakePhotoSupported)
+                    if (!CrossMedia.Current.IsPickPhotoSupported)
                     {
                         await DisplayAlert("No Camera", ":( No camera avaialble.", "OK");
                         return;

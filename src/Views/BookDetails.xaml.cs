@@ -9,7 +9,6 @@ namespace BookStore.Views
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class BookDetails : BasePage
     {
-        string Title;
         string bookid;
         Model.Book b;
         public event EventHandler<Object> CallbackEvent;
@@ -59,13 +58,9 @@ namespace BookStore.Views
                 imgAddFav.IsVisible = true;
             }
         }
-        private async void Share_Tapped(object sender, EventArgs e)
+        private void Share_Tapped(object sender, EventArgs e)
         {
-            await Share.RequestAsync(new ShareTextRequest
-            {
-                Title = b.Title,
-                Text = "https://video.example/watch?v=sample",
-            });
+            ShareBook();
         }
         private async void Fav_Tapped(object sender, EventArgs e)
         {

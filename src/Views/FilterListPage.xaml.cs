@@ -42,9 +42,7 @@ namespace BookStore.Views
             {
                 Book bk = (Book)e.ItemData;
                 Bookbll bl = new Bookbll();
-                // A missing "UserID" entry in Application.Current.Properties throws here; the
-                // catch below then clears the selection and the page stays put.
-                Book b = await bl.GetBookDetails(bk.ID.ToString(), Application.Current.Properties["UserID"].ToString());
+                Book b = await bl.GetBookDetails(bk.ID.ToString(), Preferences.Get("UserID", 0).ToString());
                 NavigationPage np = new NavigationPage(new BookDetails(b));
                 await Navigation.PushAsync(new BookDetails(b));
                 BookListView.SelectedItem = null;

@@ -9,6 +9,7 @@ using Syncfusion.SfBusyIndicator.XForms;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Linq;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -30,13 +31,13 @@ namespace BookStore.Views
         public FilterPage()
         {
             InitializeComponent();
-            LoadData();
+            Load();
             busyindicator1.IsVisible = false;
         }
         public FilterPage(SearchPage p, string srch, BookFilter filter = null)
         {
             InitializeComponent();
-            LoadData(p, srch, filter);
+            Load(srch, p, filter);
             busyindicator1.IsVisible = false;
             busyindicator.IsVisible = false;
             f = filter;
@@ -44,7 +45,7 @@ namespace BookStore.Views
         public FilterPage(FilterListPage p, BookFilter filter = null)
         {
             InitializeComponent();
-            LoadData(p, filter);
+            Load(p, filter);
             busyindicator1.IsVisible = false;
             busyindicator.IsVisible = false;
             f = filter;
@@ -119,12 +120,9 @@ namespace BookStore.Views
                     {
                         ob.Add(s);
                         txtmaincalss.Text = filter.MainClass;
+                        dblstclass = await lkp.GetClassification(int.Parse(filter.MainClass));
+                        radclass.ItemsSource = dblstclass.ToObservableCollection();
                     }
-                    // Runs once per main class in the loop, and parses filter.MainClass with
-                    // int.Parse, so a restored filter with a class but a null or non-numeric
-                    // MainClass throws here.
-                    dblstclass = await lkp.GetClassification(int.Parse(filter.MainClass));
-                    radclass.ItemsSource = dblstclass.ToObservableCollection();
                 }
                 // Selecting items here raises SelectionChanged; loadfilter keeps those handlers
                 // from resetting the class, grade and subject text fields.
@@ -325,21 +323,7 @@ namespace BookStore.Views
                     if (e.RemovedItem != null && loadfilter == false)
                     {
                         Grades grad = (Grades)e.RemovedItem;
-                        // Removal works on the comma-joined text: an ID at index 0 is removed
-                        // without a comma, any other with its leading comma. For "12,2" removing
-                        // 2, IndexOf finds "2" inside "12" at index 1, so ",2" is the part removed
-                        // and the result is "12".
-                        if (txtgrade.Text.IndexOf(grad.ID.ToString()) == 0)
-                        {
-                            // Replace removes every occurrence of the ID string, not just the
-                            // first, so the result depends on the text not holding the same digits
-                            // elsewhere.
-                            txtgrade.Text = txtgrade.Text.Replace(grad.ID.ToString(), "");
-                        }
-                        else
-                        {
-                            txtgrade.Text = txtgrade.Text.Replace("," + grad.ID.ToString(), "");
-                        }
+                        txtgrade.Text = string.Join(",", txtgrade.Text.Split(',').Where(id => id != grad.ID.ToString()));
                     }
                     ShowClrFilter();
                 }
@@ -446,14 +430,7 @@ namespace BookStore.Views
                 if (e.RemovedItem != null && loadfilter == false)
                 {
                     Subjects subj = (Subjects)e.RemovedItem;
-                    if (txtsubj.Text.IndexOf(subj.ID.ToString()) == 0)
-                    {
-                        txtsubj.Text = txtsubj.Text.Replace(subj.ID.ToString(), "");
-                    }
-                    else
-                    {
-                        txtsubj.Text = txtsubj.Text.Replace("," + subj.ID.ToString(), "");
-                    }
+                    txtsubj.Text = string.Join(",", txtsubj.Text.Split(',').Where(id => id != subj.ID.ToString()));
                 }
                 ShowClrFilter();
             }
@@ -482,14 +459,7 @@ namespace BookStore.Views
                 if (e.RemovedItem != null)
                 {
                     Grades stu = (Grades)e.RemovedItem;
-                    if (txtstatus.Text.IndexOf(stu.ID.ToString()) == 0)
-                    {
-                        txtstatus.Text = txtstatus.Text.Replace(stu.ID.ToString(), "");
-                    }
-                    else
-                    {
-                        txtstatus.Text = txtstatus.Text.Replace("," + stu.ID.ToString(), "");
-                    }
+                    txtstatus.Text = string.Join(",", txtstatus.Text.Split(',').Where(id => id != stu.ID.ToString()));
                 }
                 ShowClrFilter();
             }
@@ -685,7 +655,7 @@ namespace BookStore.Views
         private void ShowClrFilter()
         {
             if (string.IsNullOrEmpty(txtmaincalss.Text) && string.IsNullOrEmpty(txtcalss.Text) && string.IsNullOrEmpty(txtstatus.Text)
-               && string.IsNullOrEmpty(txtcity.Text) && txtmaxprice.Text == "-1" && txtminprice.Text == "-1" && string.IsNullOrEmpty(autoCompleteSchool.Text))
+               && string.IsNullOrEmpty(txtcity.Text) && string.IsNullOrEmpty(txtmaxprice.Text) && string.IsNullOrEmpty(txtminprice.Text) && string.IsNullOrEmpty(autoCompleteSchool.Text))
             {
                 frameclr.IsVisible = false;
             }

@@ -95,9 +95,9 @@ namespace BookStore.Views
         {
             if (!string.IsNullOrEmpty(txtname.Text))
             {
-                // LoadData writes "0" here when no CityID is stored, so "0" is treated as no city
-                // chosen and nothing is sent.
-                if(lblcityid.Text != "0")
+                // "0" (LoadData with no stored CityID), "" (the XAML) and null (SetCity) all mean
+                // no city chosen, and nothing is sent.
+                if(!string.IsNullOrEmpty(lblcityid.Text) && lblcityid.Text != "0")
                 {
                     if (IsConnected())
                     {

@@ -1,6 +1,7 @@
 using System;
 using Plugin.Connectivity;
 using BookStore.Helpers;
+using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -36,7 +37,7 @@ namespace BookStore.Views
         {
 
             BookStore.Bll.Bookbll bl = new BookStore.Bll.Bookbll();         
-            var Book = await bl.GetBookDetails(data, App.Current.Properties["UserID"].ToString());
+            var Book = await bl.GetBookDetails(data, Preferences.Get("UserID", 0).ToString());
 
             if (Book != null)
             {
@@ -56,9 +57,7 @@ namespace BookStore.Views
             if (IsConnected())
             {
                 BookStore.Bll.Bookbll bl = new BookStore.Bll.Bookbll();
-                // "UserID" must already be stored in the application properties, or the indexer
-                // throws before the request is sent.
-                var Book = await bl.GetBookDetails(obj, App.Current.Properties["UserID"].ToString());
+                var Book = await bl.GetBookDetails(obj, Preferences.Get("UserID", 0).ToString());
 
                 // A null result means no book was found, so the page stays put.
                 if (Book != null)

@@ -45,6 +45,7 @@ namespace Plugin.Media
         // A host or test may take the camera away.
         public bool IsCameraAvailable { get; set; } = true;
         public bool IsTakePhotoSupported => true;
+        public bool IsPickPhotoSupported => true;
 
         public Task<bool> Initialize() => Task.FromResult(true);
 
