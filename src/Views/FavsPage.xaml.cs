@@ -34,7 +34,8 @@ namespace BookStore.Views
                     else
                     {
                         // Guests get no binding context here; the login page is pushed on top
-                        // instead.
+                        // instead, once this page is on the stack (it is called from the constructor).
+                        await System.Threading.Tasks.Task.Yield();
                         await Navigation.PushAsync(new LoginPage2());
                     }
 

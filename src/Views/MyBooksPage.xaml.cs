@@ -45,6 +45,9 @@ namespace BookStore.Views
                 }
                 else
                 {
+                    // Called from the constructor: wait until this page is on the stack, or the
+                    // sign-in page would be pushed beneath it.
+                    await Task.Yield();
                     await this.Navigation.PushAsync(new LoginPage2());
                 }
             }

@@ -268,7 +268,7 @@ public static class ApiServer
         // The catalogue page the app's WebPage shows; a tapped book calls back into the app with its id.
         app.MapGet("/books/index", () => Results.Content("<!DOCTYPE html>\n<html><head><meta charset=\"utf-8\"><title>Books Market</title></head><body>\n<h1>Books Market</h1>\n<ul>\n"
             + string.Concat(store.Books.OrderByDescending(b => b.ID).Select(b =>
-                $"<li><a href=\"#\" onclick=\"invokeCSCode('{b.ID}'); return false;\">{WebUtility.HtmlEncode(b.Title)}</a> {WebUtility.HtmlEncode(Price(b))}</li>\n"))
+                $"<li><a href=\"#\" onclick=\"invokeCSCode({b.ID})\">{WebUtility.HtmlEncode(b.Title)}</a> {WebUtility.HtmlEncode(Price(b))}</li>\n"))
             + "</ul>\n</body></html>\n", "text/html; charset=utf-8"));
     }
 }

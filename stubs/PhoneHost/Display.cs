@@ -147,14 +147,21 @@ namespace PhoneHost
             // A named or tappable container is not printed, but input finds it by its name.
             if (!string.IsNullOrEmpty(element.StyleId) || alias != null)
                 into.Add(new Shown { Target = element, Name = element.StyleId, Alias = alias });
+            int first = into.Count, columns = 0;
             foreach (var child in Children(element))
             {
-                // A child bound to an item of its own is an item of a list (a bindable layout or a list control).
-                if (element is Layout && child is View && child.BindingContext != null && !ReferenceEquals(child.BindingContext, element.BindingContext))
+                // A child bound to an item of its own is an item of a list (a bindable layout or a list control);
+                // a ListView bound to its own list still shows its rows.
+                if (element is Layout && child is View && !(child is ListView) && child.BindingContext != null && !ReferenceEquals(child.BindingContext, element.BindingContext))
+                {
                     AddItem(child, into);
+                    columns = Math.Max(columns, Grid.GetColumn(child) + 1);
+                }
                 else
                     Walk(child, into, inItem);
             }
+            // Items laid out side by side (a list's grid layout) are marked with their column count.
+            if (columns > 1) into.Insert(first, new Shown { Line = "(" + columns + " columns)" });
         }
 
         static void AddItem(Element item, List<Shown> into)
@@ -166,6 +173,8 @@ namespace PhoneHost
                 foreach (var text in new[] { textCell.Text, textCell.Detail }.Where(t => !string.IsNullOrEmpty(t)))
                     parts.Add(new Shown { Target = item, Text = text, Line = text });
             else if (!(item is Cell)) Walk(item, parts, true);
+            // An item that is only an image (a carousel's photo) shows its image.
+            if (!(item is Cell) && !All(parts).Any(p => p.Line != null)) Walk(item, parts, false);
             var shown = All(parts).Where(p => p.Parts == null && p.Line != null).Select(p => p.Line).ToList();
             if (shown.Count > 0)
                 into.Add(new Shown { Target = item, Name = item.StyleId, Parts = parts, Line = "- " + string.Join(" | ", shown) });

@@ -73,8 +73,8 @@ namespace PhoneHost
         }
 
         /// <summary>
-        /// True when nothing is queued or running, no HTTP call is open, no timer is due within
-        /// <paramref name="soon"/>, and that has been so for <paramref name="quiet"/>, or for
+        /// True when nothing is queued or running, no HTTP call is open, no sub-second timer is due
+        /// within <paramref name="soon"/>, and that has been so for <paramref name="quiet"/>, or for
         /// <paramref name="longQuiet"/> while an async void method of the app has not ended (it may
         /// be waiting for a Task.Delay, or for the user).
         /// </summary>
@@ -84,8 +84,9 @@ namespace PhoneHost
             {
                 long now = clock.ElapsedMilliseconds;
                 if (busy || queue.Count > 0 || openHttpCalls > 0) return false;
+                // A timer of a second or more is a clock the user watches (a countdown), not work to wait for.
                 foreach (var t in timers)
-                    if (t.due - now < soon.TotalMilliseconds) return false;
+                    if (t.interval < TimeSpan.FromSeconds(1) && t.due - now < soon.TotalMilliseconds) return false;
                 return now - lastWork >= (Volatile.Read(ref operations) > 0 ? longQuiet : quiet).TotalMilliseconds;
             }
         }

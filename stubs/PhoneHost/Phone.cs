@@ -235,7 +235,9 @@ After each line the phone waits until the app is idle and prints the page on top
             }
             for (var element = shown.Target as Element; element != null && !(element is Page); element = element.Parent)
             {
-                if (element is VisualElement visual && !visual.IsEnabled) return what + " is disabled";
+                // A disabled label or image with no tap of its own passes the tap on to its parent, as on the phone.
+                bool passive = (element is Label || element is Image) && ((View)element).GestureRecognizers.Count == 0;
+                if (element is VisualElement visual && !visual.IsEnabled && !passive) return what + " is disabled";
                 switch (element)
                 {
                     case Button button: button.SendClicked(); return null;

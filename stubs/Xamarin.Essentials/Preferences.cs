@@ -14,7 +14,7 @@ namespace Xamarin.Essentials
 
         // Where the values are kept; a host or test may point it elsewhere.
         public static string FilePath { get; set; } = Path.Combine(
-            Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData),
+            Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.DoNotVerify),
             Assembly.GetEntryAssembly()?.GetName().Name ?? "app", "preferences.xml");
 
         public static bool ContainsKey(string key) => Read(key) != null;

@@ -54,5 +54,13 @@ public sealed class PhoneFixture : IDisposable
         Assert.True(await answer.Content.ReadFromJsonAsync<bool>());
     }
 
+    /// <summary>Signs in on the app's open sign-in page (LoginPage2) and returns the screen after it.</summary>
+    public static string SignIn(Phone phone, string email, string password = "secret1")
+    {
+        phone.Do("type txtemail " + email);
+        phone.Do("type txtpass " + password);
+        return phone.Do("tap Login");
+    }
+
     public void Dispose() => server.StopAsync().Wait();
 }
