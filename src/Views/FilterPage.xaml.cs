@@ -50,6 +50,59 @@ namespace BookStore.Views
             busyindicator.IsVisible = false;
             f = filter;
         }
+        private async void LoadData(SearchPage p = null, string srch = null, BookFilter filter = null)
+        {
+            if (IsConnected())
+            {
+                // loadfilter is set before the lookups load so that chip selection handlers fired
+                // during loading ignore those changes; it is cleared once restoring has been
+                // started.
+                loadfilter = true;
+                page = p;
+                srchfor = srch;
+                await LoadMainClass();
+            }
+            if (filter != null)
+            {
+                // LoadPrevFilter is async void and is not awaited, so loadfilter is reset here
+                // while the restore may still be running; the restore sets and clears loadfilter
+                // itself.
+                LoadPrevFilter(filter);
+            }
+            // Runs even when there is no connection, so the selection handlers are enabled again
+            // whatever the outcome.
+            loadfilter = false;
+        }
+        private async void LoadData(FilterListPage p = null, BookFilter filter = null)
+        {
+            // Unlike the SearchPage overload, the caller page is stored even when offline, so
+            // ApplyFilter on the list page can still be reached from save.
+            loadfilter = true;
+            lstpage = p;
+            if (IsConnected())
+            {
+                await LoadMainClass();
+            }
+            if (filter != null)
+            {
+                LoadPrevFilter(filter);
+            }
+            loadfilter = false;
+        }
+        private async void LoadData()
+        {
+            if (IsConnected())
+            {
+                BookStore.Bll.LookUpsBll lkp = new LookUpsBll();
+                IEnumerable<BookMainClassifiation> lstprobandenginee = await lkp.GetMainClassification();
+                radmainclass.ItemsSource = lstprobandenginee.ToObservableCollection();
+                IEnumerable<BookClassifiation> lstclass = await lkp.GetClassification(0);
+                radclass.ItemsSource = lstclass.ToObservableCollection();
+                // Loads the main classifications a second time so that dblstmainclass is populated
+                // for LoadPrevFilter, which iterates it.
+                dblstmainclass = await new LookUpsBll().GetMainClassification();
+            }
+        }
         private async void LoadPrevFilter(BookFilter filter)
         {
             if (IsConnected())
@@ -58,7 +111,7 @@ namespace BookStore.Views
                 busyindicator1.IsVisible = true;
                 var ob = new ObservableCollection<BookMainClassifiation>();
                 LookUpsBll lkp = new LookUpsBll();
-                // dblstmainclass is filled by LoadMainClass; if no lookup loaded it,
+                // dblstmainclass is filled by LoadMainClass or LoadData; if no lookup loaded it,
                 // this loop throws on null.
                 foreach (BookMainClassifiation s in dblstmainclass)
                 {
