@@ -35,7 +35,7 @@ namespace PhoneHost
   quit                  close the app
 After each line the phone waits until the app is idle and prints the page on top.";
 
-        static readonly TimeSpan Quiet = TimeSpan.FromMilliseconds(150), Soon = TimeSpan.FromMilliseconds(500), LongQuiet = TimeSpan.FromSeconds(3), MaxWait = TimeSpan.FromSeconds(30);
+        static readonly TimeSpan Quiet = TimeSpan.FromMilliseconds(150), Soon = TimeSpan.FromMilliseconds(500), LongQuiet = TimeSpan.FromSeconds(5), MaxWait = TimeSpan.FromSeconds(30);
 
         readonly List<Shown> alerts = new List<Shown>();
         readonly StringBuilder printed = new StringBuilder();
