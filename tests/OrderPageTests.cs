@@ -69,4 +69,22 @@ public class OrderPageTests
         Assert.Contains("Please enter a numeric value quantity for: Calculus by James Stewart", page);
         Assert.DoesNotContain("ORDER SUMMARY", page);
     }
+
+    [Fact]
+    public async Task LaterRowWithBadQuantityStopsTheOrderAndRecordsNoSale()
+    {
+        decimal before = TotalSales(await Report(), "Campbell Biology").Single();
+        string page = await PostBack(p => Order(p, "Ann", ("Campbell Biology", "Hardcover", "Buy", "1"), ("Calculus", "Hardcover", "Buy", "abc")));
+        Assert.Contains("Please enter a numeric value quantity for: Calculus by James Stewart", page);
+        Assert.DoesNotContain("ORDER SUMMARY", page);
+        Assert.Equal(before, TotalSales(await Report(), "Campbell Biology").Single());
+    }
+
+    [Fact]
+    public async Task PhoneWithLettersIsRefusedWithNoSummary()
+    {
+        string page = await PostBack(p => Order(p, "Ann", ("Calculus", "Hardcover", "Buy", "1")).Select(f => f.Item1 == "txtPhoneNumber" ? (f.Item1, "215555abcd") : f));
+        Assert.Contains("Enter 10-digit phone number", page);
+        Assert.DoesNotContain("ORDER SUMMARY", page);
+    }
 }

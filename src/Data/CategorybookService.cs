@@ -7,19 +7,16 @@ namespace BookStore.Data
     public class CategorybookService
     {
         /// <summary>
-        /// Static, so every instance shares the context passed to the latest constructor.
+        /// The context passed to this instance's constructor.
         /// </summary>
-        private static AppDataContext appDataContext;
+        private readonly AppDataContext appDataContext;
 
         public CategorybookService(AppDataContext appDataContext)
         {
-            CategorybookService.appDataContext = appDataContext;
+            this.appDataContext = appDataContext;
         }
 
-        /// <summary>
-        /// Returns null-reference failure until some instance has been constructed.
-        /// </summary>
-        public static List<Categorybook> GetAllCategorybook()
+        public List<Categorybook> GetAllCategorybook()
         {
             return appDataContext.Categorybook.ToList();
         }

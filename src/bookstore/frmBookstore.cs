@@ -95,9 +95,9 @@ namespace bookstore
             {
               validationIDLabel.Text = "TUID is a 9-digit number";
             }
-            else
+            else if (validationPhoneLabel.Text == "")
             {
-              // The grid is processed only when the ID contains nothing but digits.
+              // The grid is processed only when the ID and the phone number contain nothing but digits.
               gridValidate();
             }
           }
@@ -170,6 +170,7 @@ namespace bookstore
                 if (isNumeric(empty) == "false")
                 {
                   LabelEmptyGrid.Text = "Please enter a numeric value quantity for: " + bookTitle + " by " + authors;
+                  booleanValid = false;
                   break;
                 }
 
@@ -179,6 +180,7 @@ namespace bookstore
                 if (quantity <= 0)
                 {
                   LabelEmptyGrid.Text = "Please enter a numeric value quantity for: " + bookTitle + " by " + authors;
+                  booleanValid = false;
                   break;
                 }
 
@@ -201,10 +203,6 @@ namespace bookstore
                     totalQuantity = totalQuantity + quantity;
                     totalCost = totalCost + newOrder.TotalCost;
 
-                    // Runs as each line is accepted, inside the loop, so lines accepted before a
-                    // later row fails are still passed to finalPrice even when no summary is
-                    // shown.
-                    objBook.finalPrice(isbn, orderType.Text, quantity, newOrder.TotalCost);
 
                     //append newOrder object to orderList array
                     orderList.Add(newOrder);
@@ -213,15 +211,21 @@ namespace bookstore
                 else
                 {
                   booleanValid = false;
+                  break;
                 }
             }
           }
 
-          // booleanValid holds the result of the last checked row examined. A row left at "Select"
-          // in either list sets it false and hides the summary; a break leaves it as the previous
-          // row set it.
+          // booleanValid is true only when every checked row was accepted. A row left at "Select"
+          // in either list or with a bad quantity sets it false and hides the summary.
           if (booleanValid)
           {
+            // Sales are recorded only for an order whose summary is shown.
+            foreach (BookLibrary.bookOrder order in orderList)
+            {
+              objBook.finalPrice(order.ISBN, order.Order, order.Quantity, order.TotalCost);
+            }
+
             // Footer positions depend on gvOutput's column order: column 5 shows the quantity
             // total and column 6 the cost total.
             gvOutput.Columns[0].FooterText = "<b>Totals</b>";
