@@ -43,7 +43,8 @@ namespace BookStore.Utility
             {
                 // Only the most recently added item of a matching type is compared, not every item
                 // in the queue.
-                return _queue.LastOrDefault(i => type.HasFlag(i.Type)).Id == id;
+                // With no matching item the answer is false.
+                return _queue.LastOrDefault(i => type.HasFlag(i.Type))?.Id == id;
             }
         }
 

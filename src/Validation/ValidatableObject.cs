@@ -41,6 +41,7 @@ namespace BookStore.Validation
                 // Marks the value valid until the next Validate. Errors keeps its old messages.
                 if (CleanOnChange)
                     IsValid = true;
+                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(Value)));
             }
         }
 

@@ -172,7 +172,7 @@ namespace BookStore.Views
                 Children = { lbcity, cityIcon }
             };
             var cityTap = new TapGestureRecognizer();
-            cityTap.Tapped += TapGestureRecognizer_Tapped;
+            cityTap.Tapped += City_Tapped;
             stkcity.GestureRecognizers.Add(cityTap);
             framCity = new Frame { Content = stkcity };
             framCity.SetDynamicResource(VisualElement.StyleProperty, "FrameStyle");
@@ -212,7 +212,7 @@ namespace BookStore.Views
             registerLabel.SetDynamicResource(VisualElement.StyleProperty, "ButtonLabelStyle");
             registerLabel.SetDynamicResource(Label.TextColorProperty, "LabelTextColor");
             var labelTap = new TapGestureRecognizer();
-            labelTap.Tapped += Reg_Tapped;
+            labelTap.Tapped += TapGestureRecognizer_Tapped;
             registerLabel.GestureRecognizers.Add(labelTap);
             frmlogin = new Frame
             {
@@ -223,7 +223,7 @@ namespace BookStore.Views
             frmlogin.SetDynamicResource(VisualElement.BackgroundColorProperty, "IconColor");
             frmlogin.SetDynamicResource(VisualElement.StyleProperty, "ButtonFrameStyle");
             var frameTap = new TapGestureRecognizer();
-            frameTap.Tapped += Reg_Tapped;
+            frameTap.Tapped += TapGestureRecognizer_Tapped;
             frmlogin.GestureRecognizers.Add(frameTap);
 
             var layout = new StackLayout
@@ -325,6 +325,13 @@ namespace BookStore.Views
             // CheckData contains no await, so it finishes before the next line. The error labels
             // it sets are therefore current by the visibility test below.
             CheckData(c);
+            // Nothing is sent to the server while a field error shows.
+            if (lblerrname.IsVisible || lblerremail.IsVisible || lblerrmobile.IsVisible
+                || lblerrpass.IsVisible || lblerrcity.IsVisible || lblerragrree.IsVisible)
+            {
+                UserDialogs.Instance.HideLoading();
+                return;
+            }
             // Reset on every tap so a result from an earlier attempt does not block this one.
             ret = 0;
             foreach (var pol in p)
@@ -338,6 +345,8 @@ namespace BookStore.Views
                      return await ws.Register(c);
                   }, context);
 
+                if (httpResponse.Outcome == OutcomeType.Failure)
+                    await DisplayAlert("Books Market", "Error occured, please try again later..", "Ok");
                 var data = httpResponse.Result;
 
                 // Only 0 and -1 mark the data as rejected. Any other result leaves ret unchanged.
@@ -494,6 +503,18 @@ namespace BookStore.Views
         private async void TapGestureRecognizer_Tapped_1(object sender, EventArgs e)
         {
             await Launcher.OpenAsync(new Uri("https://bookshop.example/content/Agreeterms.html"));
+        }
+
+        private async void City_Tapped(object sender, EventArgs e)
+        {
+            // The city page calls SetCity with the choice.
+            await Navigation.PushModalAsync(new ModalPages.CityPage(this, 1));
+        }
+
+        public void SetCity(string s, int id)
+        {
+            lbcity.Text = string.IsNullOrEmpty(s) ? "City" : s;
+            lblcityid.Text = string.IsNullOrEmpty(s) ? "" : id.ToString();
         }
     }
 }

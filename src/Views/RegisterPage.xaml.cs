@@ -111,6 +111,7 @@ namespace BookStore.Views
             }
             catch (Exception)
             {
+                await DisplayAlert("Books Market", "Error occured, please try again later..", "Ok");
             }
         }
 

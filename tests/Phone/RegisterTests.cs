@@ -58,6 +58,16 @@ public class RegisterTests
     }
 
     [Fact]
+    public void TermsPageStaysOpenWhenTheAgreementCannotBeLoaded()
+    {
+        using var phone = OpenRegister(out _);
+        Phone.UseServer("http://127.0.0.1:1");
+        var terms = phone.Do("tap Terms and Conditions.");
+        Assert.DoesNotContain("[crash]", phone.Printed);
+        Assert.Contains("(tap TapGestureRecognizer_Tapped)", terms);
+    }
+
+    [Fact]
     public async Task TakenEmailAndMobileAreRefused()
     {
         await f.Api.PostAsJsonAsync("Customer/InsertCustomer", new { Name = "Taken", Email = "taken@example.com", Password = "secret1", Mobile = "00966544444444", CityID = 1 });

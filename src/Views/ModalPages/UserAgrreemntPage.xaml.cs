@@ -32,8 +32,8 @@ namespace BookStore.Views.ModalPages
                 {
 
                     var data =await new AppDataBll().GetAppData();
-                    // A null or empty address leaves the web view unset.
-                    if (!string.IsNullOrEmpty(data.UserAgrrement))
+                    // A failed request (null data) or an empty address leaves the web view unset.
+                    if (!string.IsNullOrEmpty(data?.UserAgrrement))
                         web.Source = data.UserAgrrement;
                 }
                 else
