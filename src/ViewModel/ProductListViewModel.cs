@@ -70,9 +70,9 @@ namespace BookStore.ViewModel
         {
             this.EnableLoadMore = LoadMoreOption.AutoOnScroll;
             this.Products = new ObservableCollection<Book>();
-            // AddProducts is async void, so the constructor returns before the first page has
+            // AddProducts is not awaited, so the constructor returns before the first page has
             // arrived.
-            AddProducts(1, 10);
+            _ = AddProducts(1, 10);
             LoadMoreItemsCommand = new Command<object>(this.LoadMoreItems, CanLoadMoreItems);
             tapCommand = new Command(OnItemTapped);
 
@@ -83,7 +83,7 @@ namespace BookStore.ViewModel
             this.EnableLoadMore = LoadMoreOption.AutoOnScroll;
             this.Products = new ObservableCollection<Book>();
             filter = f;
-            AddProducts(1, 10, f);
+            _ = AddProducts(1, 10, f);
             LoadMoreItemsCommand = new Command<object>(this.LoadMoreItems, CanLoadMoreItems);
             tapCommand = new Command(OnItemTapped);
 
@@ -114,14 +114,15 @@ namespace BookStore.ViewModel
             // Count is trimmed so the last request never asks for more than the remaining books.
             int Count = (startindex + 10) >= totalItems ? totalItems - startindex : 10;
             int Index = ((startindex + 1) / 10) + 1;
+            // Busy until the page has arrived, so the list does not ask for the same page again.
             if (filter == null)
-                AddProducts(Index, Count);
+                await AddProducts(Index, Count);
             else
-                AddProducts(Index, Count, filter);
+                await AddProducts(Index, Count, filter);
             IsBusy = false;
         }
 
-        async void AddProducts(int index, int count)
+        async Task AddProducts(int index, int count)
         {
             try
             {
@@ -143,7 +144,7 @@ namespace BookStore.ViewModel
 
 
         }
-        async void AddProducts(int index, int count, BookFilter f)
+        async Task AddProducts(int index, int count, BookFilter f)
         {
             try
             {

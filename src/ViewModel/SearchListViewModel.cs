@@ -101,7 +101,7 @@ namespace BookStore.ViewModel
             // LoadMoreItemsCommand and TapCommand stay null.
             if (!string.IsNullOrEmpty(srch))
             {
-                AddProducts(srch, 1, 10);
+                _ = AddProducts(srch, 1, 10);
                 LoadMoreItemsCommand = new Command<object>(this.LoadMoreItems, CanLoadMoreItems);
                 tapCommand = new Command(OnItemTapped);
             }
@@ -124,7 +124,7 @@ namespace BookStore.ViewModel
                 // null commands.
                 if (f != null)
                 {
-                    AddProducts(f, 1, 10);
+                    _ = AddProducts(f, 1, 10);
                     LoadMoreItemsCommand = new Command<object>(this.LoadMoreItems, CanLoadMoreItems);
                     tapCommand = new Command(OnItemTapped);
                 }
@@ -168,14 +168,15 @@ namespace BookStore.ViewModel
             // Example: with 10 of 14 loaded, Count is 4 and Index is (11 / 10) + 1 = 2.
             int Count = (startindex + 10) >= totalItems ? totalItems - startindex : 10;
             int Index = ((startindex + 1) / 10) + 1;
-            // Search text wins over the filter. Each constructor fills only one of them.
+            // Search text wins over the filter. Each constructor fills only one of them. Busy
+            // until the page has arrived, so the list does not ask for the same page again.
             if (!string.IsNullOrEmpty(srch))
             {
-                AddProducts(srch, Index, Count);
+                await AddProducts(srch, Index, Count);
             }
             else
             {
-                AddProducts(filter, Index, Count);
+                await AddProducts(filter, Index, Count);
 
             }
 
@@ -183,7 +184,7 @@ namespace BookStore.ViewModel
         }
 
 
-        async void AddProducts(string srch, int index, int count)
+        async Task AddProducts(string srch, int index, int count)
         {
             try
             {
@@ -213,7 +214,7 @@ namespace BookStore.ViewModel
 
         }
 
-        async void AddProducts(BookFilter f, int index, int count)
+        async Task AddProducts(BookFilter f, int index, int count)
         {
             try
             {

@@ -51,6 +51,7 @@ namespace BookStore.Views
             {
                 // Both paths clear the selection, so no tile is left selected after a tap.
                 BookListView.SelectedItem = null;
+                await DisplayAlert("Books Market", "Error occured, please try again later..", "Ok");
             }
         }
         private async void Filter_Tapped(object sender, EventArgs e)

@@ -84,9 +84,9 @@ namespace BookStore.Views
 
                 string[] arr = CrossSettings.Current.GetValueOrDefault(eLearningConst.LibraryCityID, "").Split(',');
 
-                // Decides whether Readall retries a search that came back empty; when this is true
-                // no retry happens.
-                isorignalCity = arr.ToString() == _colleges.ToString();
+                // Decides whether Readall retries a search that came back empty; when the stored
+                // library cities are the returned cities no retry happens.
+                isorignalCity = new HashSet<string>(arr).SetEquals(_colleges.Select(c => c.SchoolId.ToString()));
 
                 // Keeps only the entries of _cities whose CityId matches a returned city's ID, so
                 // a city missing from either list never reaches filterCity. Each entry is cast to
@@ -194,8 +194,8 @@ namespace BookStore.Views
                 // example "2" followed by the message when saving the city fails.
                 counter = 0;
 
-                // Both checks throw before the spinner is shown, so a failed check is only logged
-                // by the catch below and the finally block hides a spinner that was never shown.
+                // Both checks throw before the spinner is shown; the catch below logs the message
+                // and shows it to the user.
                 if (!isOldUser && autoCompleteSchool.SelectedItem == null)
                 {
                     throw new Exception("Please select School/College. You need to select School/Collegee for filtering the books");
@@ -283,6 +283,7 @@ namespace BookStore.Views
             catch (Exception ex)
             {
                 RestService.AddingErrorReport("OnSavefilter", counter + ex.Message + "log=" + ex.StackTrace, GetType().FullName + "." + MethodBase.GetCurrentMethod().Name);
+                await DisplayAlert("Books Market", ex.Message, "Ok");
             }
             finally
             {

@@ -31,7 +31,7 @@ namespace BookStore.Views
                     // LoadPrevFilter needs the loaded lists to select from.
                     if (filter != null)
                     {
-                        LoadPrevFilter(filter);
+                        await LoadPrevFilter(filter);
                     }
                     return;
                 }
@@ -74,7 +74,7 @@ namespace BookStore.Views
                     busyindicator1.IsVisible = false;
                     busyindicator.IsVisible = false;
                     if (filter != null)
-                    { LoadPrevFilter(filter); }
+                    { await LoadPrevFilter(filter); }
                     return;
                 }
                 else
@@ -170,7 +170,7 @@ namespace BookStore.Views
                         }
                         catch (Exception ex)
                         {
-
+                            await DisplayAlert("Books Market", "Error occured, please try again later..", "Ok");
                         }
 
                     }

@@ -64,10 +64,8 @@ namespace BookStore.Views
             }
             if (filter != null)
             {
-                // LoadPrevFilter is async void and is not awaited, so loadfilter is reset here
-                // while the restore may still be running; the restore sets and clears loadfilter
-                // itself.
-                LoadPrevFilter(filter);
+                // Awaited, so loadfilter is reset only once the restore has finished.
+                await LoadPrevFilter(filter);
             }
             // Runs even when there is no connection, so the selection handlers are enabled again
             // whatever the outcome.
@@ -85,7 +83,7 @@ namespace BookStore.Views
             }
             if (filter != null)
             {
-                LoadPrevFilter(filter);
+                await LoadPrevFilter(filter);
             }
             loadfilter = false;
         }
@@ -103,7 +101,7 @@ namespace BookStore.Views
                 dblstmainclass = await new LookUpsBll().GetMainClassification();
             }
         }
-        private async void LoadPrevFilter(BookFilter filter)
+        private async Task LoadPrevFilter(BookFilter filter)
         {
             if (IsConnected())
             {
@@ -188,8 +186,13 @@ namespace BookStore.Views
                 if (!string.IsNullOrEmpty(filter.Subject))
                 {
                     var ex = new ObservableCollection<Subjects>();
-                    // Subjects can only be restored if the grade branch above loaded them; a
-                    // filter with subjects but no grade leaves them unselected.
+                    // A filter with subjects but no grade loads the subjects here.
+                    if (dblstsubj == null)
+                    {
+                        dblstsubj = await lkp.GetSubjects();
+                        chipSubjects.ItemsSource = dblstsubj.ToObservableCollection();
+                        stkgrade.IsVisible = true;
+                    }
                     if (dblstsubj != null)
                     {
                         foreach (string id in filter.Subject.Split(','))
@@ -363,6 +366,7 @@ namespace BookStore.Views
                 }
                 catch (Exception)
                 {
+                    await DisplayAlert("Books Market", "Error occured, please try again later..", "Ok");
                 }
             }
         }
@@ -407,6 +411,7 @@ namespace BookStore.Views
                 }
                 catch (Exception)
                 {
+                    await DisplayAlert("Books Market", "Error occured, please try again later..", "Ok");
                 }
                 ShowClrFilter();
             }
@@ -548,14 +553,13 @@ namespace BookStore.Views
                 max = -1;
                 min = -1;
             }
-            // Only a pair of prices is checked; one filled box leaves both at -1. float.Parse
-            // throws on non-numeric input, and no handler catches it.
+            // Only a pair of prices is checked; one filled box leaves both at -1.
             if (!string.IsNullOrEmpty(txtmaxprice.Text) && !string.IsNullOrEmpty(txtminprice.Text))
             {
-                max = float.Parse(txtmaxprice.Text);
-                min = float.Parse(txtminprice.Text);
-                // Rejects negatives and a max below min, for example min 50 with max 20.
-                if (max < min || max < 0 || min < 0)
+                // Rejects non-numeric text, negatives and a max below min, for example min 50
+                // with max 20.
+                if (!float.TryParse(txtmaxprice.Text, out max) || !float.TryParse(txtminprice.Text, out min)
+                    || max < min || max < 0 || min < 0)
                 {
                     await DisplayAlert("Books Market", "Enter proper values in price", "ok");
                     valid = false;
@@ -640,12 +644,15 @@ namespace BookStore.Views
         }
         private async void Btnclrfilter(object sender, EventArgs e)
         {
-            // Clearing only notifies the search page with a null filter; a FilterListPage caller
-            // is not told.
+            // Clearing hands a null filter to whichever caller page was given.
             f = null;
             if (page != null)
             {
                 page.ApplyFilter(f, srchfor);
+            }
+            if (lstpage != null)
+            {
+                lstpage.ApplyFilter(f);
             }
             await Navigation.PopAsync();
         }

@@ -123,6 +123,7 @@ namespace BookStore.Views
             catch(Exception)
             {
                 BookListView.SelectedItem = null;
+                await DisplayAlert("Books Market", "Error occured, please try again later..", "Ok");
             }
         }
 

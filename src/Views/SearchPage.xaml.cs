@@ -93,6 +93,7 @@ namespace BookStore.Views
                 catch (Exception ex)
                 {
                     this.SearchListView.SelectedItem = null;
+                    await DisplayAlert("Books Market", "Error occured, please try again later..", "Ok");
                 }
             }
             

@@ -128,6 +128,9 @@ public class BrowseTests
         phone.Do("type txtmaxprice 20");
         Assert.Contains("ALERT Books Market: Enter proper values in price", phone.Do("tap Apply Filters"));
         Assert.Contains("#txtmaxprice", phone.Do("answer ok"));
+        phone.Do("type txtmaxprice abc");
+        Assert.Contains("ALERT Books Market: Enter proper values in price", phone.Do("tap Apply Filters"));
+        Assert.DoesNotContain("[crash]", phone.Printed);
     }
 
     [Fact]
@@ -171,5 +174,8 @@ public class BrowseTests
         var more = phone.Do("tap Load more");
         Assert.Contains("- Kiwi 1 |", more);
         Assert.DoesNotContain("Kiwi academic", more);
+        phone.Do("tap Filter_Tapped");
+        phone.Do("tap General");
+        Assert.Contains("- Kiwi academic |", phone.Do("tap Clear Filters"));
     }
 }
