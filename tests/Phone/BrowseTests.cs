@@ -1,4 +1,6 @@
 using System.Net.Http.Json;
+using BookStore.ViewModel;
+using Xamarin.Forms;
 using Xunit;
 
 /// <summary>Browsing jobs of the phone app: Home's banner and tiles, book details, search and filters.</summary>
@@ -90,7 +92,11 @@ public class BrowseTests
         Assert.Contains("- Zebrafish 12 |", results);
         Assert.DoesNotContain("- Zebrafish 2 |", results);
         Assert.DoesNotContain("Other title", results);
+        int loadedWhenIdle = -1;
+        var found = phone.Invoke(() => (SearchListViewModel)((NavigationPage)Application.Current.MainPage).CurrentPage.BindingContext);
+        found.PropertyChanged += (s, e) => { if (e.PropertyName == "IsBusy" && !found.IsBusy) loadedWhenIdle = found.Products.Count; };
         Assert.Contains("- Zebrafish 1 |", phone.Do("tap Load more"));
+        Assert.Equal(12, loadedWhenIdle);
     }
 
     [Fact]
