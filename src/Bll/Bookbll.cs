@@ -363,8 +363,9 @@ namespace BookStore.Bll
 
         public async Task<string> InsertBookImages(int ownerid, ObservableCollection<MediaFile> files)
         {
-            string jsonResult = string.Empty;
-            var multiPartContent = new MultipartFormDataContent();
+            // A failed upload answers "err", which the callers store as the placeholder image.
+            string jsonResult = "err";
+            using var multiPartContent = new MultipartFormDataContent();
             for(int i=0;i<files.Count;i++)
             {
                 multiPartContent.Add(new StreamContent(files[i].GetStream()), "\"file\"", "\"" + files[i].Path + "\"");
@@ -383,17 +384,17 @@ namespace BookStore.Bll
 
                 }
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                jsonResult = e.Message;
             }
             return jsonResult;
 
         }
         public async Task<string> InsertBookImage(int ownerid, MediaFile file)
         {
-            string jsonResult = string.Empty;
-            var multiPartContent = new MultipartFormDataContent();
+            // A failed upload answers "err", which the callers store as the placeholder image.
+            string jsonResult = "err";
+            using var multiPartContent = new MultipartFormDataContent();
             multiPartContent.Add(new StreamContent(file.GetStream()), "\"file\"", "\"" + file.Path + "\"");
             string URL = ApiConstants.BaseWCFUrl + ApiConstants.SaveBookFile + ownerid;
             try
@@ -409,9 +410,8 @@ namespace BookStore.Bll
 
                 }
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                jsonResult = e.Message;
             }
             return jsonResult;
 
@@ -433,8 +433,9 @@ namespace BookStore.Bll
 
         public async Task<string> UpdateBookImages(int ownerid,string urls, ObservableCollection<MediaFile> files)
         {
-            string jsonResult = string.Empty;
-            var multiPartContent = new MultipartFormDataContent();
+            // A failed upload answers "err", which the callers store as the placeholder image.
+            string jsonResult = "err";
+            using var multiPartContent = new MultipartFormDataContent();
             for (int i = 0; i < files.Count; i++)
             {
                 multiPartContent.Add(new StreamContent(files[i].GetStream()), "\"file\"", "\"" + files[i].Path + "\"");
@@ -453,17 +454,17 @@ namespace BookStore.Bll
 
                 }
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                jsonResult = e.Message;
             }
             return jsonResult;
 
         }
         public async Task<string> UpdateBookImage(int ownerid, MediaFile file)
         {
-            string jsonResult = string.Empty;
-            var multiPartContent = new MultipartFormDataContent();
+            // A failed upload answers "err", which the callers store as the placeholder image.
+            string jsonResult = "err";
+            using var multiPartContent = new MultipartFormDataContent();
             multiPartContent.Add(new StreamContent(file.GetStream()), "\"file\"", "\"" + file.Path + "\"");
             string URL = ApiConstants.BaseWCFUrl + ApiConstants.UpdateBookImage + ownerid;
             try
@@ -479,9 +480,8 @@ namespace BookStore.Bll
 
                 }
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                jsonResult = e.Message;
             }
             return jsonResult;
 

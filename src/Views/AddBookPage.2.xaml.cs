@@ -71,7 +71,7 @@ namespace BookStore.Views
                         }
 
                     }
-                    else if (!string.IsNullOrEmpty(lblbookimagesurls.Text)){
+                    else if (!string.IsNullOrEmpty(lblbookimagesurls.Text) && !lblbookimagesurls.Text.Trim().Equals("default.png")){
                         if (!lblbookimagesurls.Text.Trim().Equals("default.png")) {
                             if (string.IsNullOrEmpty(BookImageURLs)) {
                                 BookImageURLs = lblbookimagesurls.Text;
@@ -86,7 +86,8 @@ namespace BookStore.Views
                         BookImageURLs = "default.png";
                     }
 
-                    b.BookImagesString = BookImageURLs;
+                    // A failed upload answers "err", stored as the placeholder as on insert.
+                    b.BookImagesString = BookImageURLs.Replace("err","default.png");
 
                     flg = await bb.UpdateBook(b);
                     // Runs after UpdateBook has returned and only paces the progress dialog, about

@@ -115,8 +115,9 @@ namespace BookStore.Views
                 await Task.Delay(1000);
 
                 scanPage.OnScanResult += (result) =>
-
-
+               {
+               // Scanning stops at the first code, so one scan pops one page.
+               scanPage.IsScanning = false;
                Device.BeginInvokeOnMainThread(async () =>
                {
                    // Waits before popping the scanner page. The barcode text and the ISBN lookup
@@ -129,6 +130,7 @@ namespace BookStore.Views
                    loadisbn();
 
                });
+               };
             }
             catch (Exception ex)
             {
@@ -322,13 +324,13 @@ namespace BookStore.Views
                 {
 
                     // This image is not in files, so it came from the stored listing rather than
-                    // from this session. Only its last path segment is removed from the URL list
-                    // text, and Replace removes every occurrence of that segment.
+                    // from this session. Only the entry equal to its last path segment is removed
+                    // from the URL list text.
                     var f = lblimg1.Text.Split('/').Last();
 
 
 
-                    lblbookimagesurls.Text = lblbookimagesurls.Text.Replace(f, "");
+                    lblbookimagesurls.Text = string.Join(",", lblbookimagesurls.Text.Split(',').Where(u => u != f));
 
                 }
 
@@ -372,7 +374,7 @@ namespace BookStore.Views
 
 
 
-                    lblbookimagesurls.Text = lblbookimagesurls.Text.Replace(f, "");
+                    lblbookimagesurls.Text = string.Join(",", lblbookimagesurls.Text.Split(',').Where(u => u != f));
 
                 }
 
@@ -416,7 +418,7 @@ namespace BookStore.Views
 
 
 
-                    lblbookimagesurls.Text = lblbookimagesurls.Text.Replace(f, "");
+                    lblbookimagesurls.Text = string.Join(",", lblbookimagesurls.Text.Split(',').Where(u => u != f));
 
                 }
 
@@ -460,7 +462,7 @@ namespace BookStore.Views
 
 
 
-                    lblbookimagesurls.Text = lblbookimagesurls.Text.Replace(f, "");
+                    lblbookimagesurls.Text = string.Join(",", lblbookimagesurls.Text.Split(',').Where(u => u != f));
 
                 }
 
@@ -504,7 +506,7 @@ namespace BookStore.Views
 
 
 
-                    lblbookimagesurls.Text = lblbookimagesurls.Text.Replace(f, "");
+                    lblbookimagesurls.Text = string.Join(",", lblbookimagesurls.Text.Split(',').Where(u => u != f));
 
                 }
 
@@ -653,7 +655,7 @@ namespace BookStore.Views
             }
             else
             {
-                lblbookMainclassification.Text = "Book Classification";
+                lblbookclassification.Text = "Book Type";
             }
 
 

@@ -74,9 +74,16 @@ namespace BookStore.Views
                 {
                     // Icons swap only after SetFav completes, so if the call throws, the page
                     // keeps showing the previous favourite state.
-                    await bll.SetFav(bookid, userid.ToString(), false);
-                    imgAddFav.IsVisible = true;
-                    imgIsFav.IsVisible = false;
+                    try
+                    {
+                        await bll.SetFav(bookid, userid.ToString(), false);
+                        imgAddFav.IsVisible = true;
+                        imgIsFav.IsVisible = false;
+                    }
+                    catch (Exception)
+                    {
+                        await DisplayAlert("Books Market", "Error occured, please try again later..", "Ok");
+                    }
                 }
                 else
                 {
@@ -96,9 +103,16 @@ namespace BookStore.Views
                 int userid = Preferences.Get("UserID", 0);
                 if (userid > 0)
                 {
-                    await bll.SetFav(bookid, userid.ToString(), true);
-                    imgAddFav.IsVisible = false;
-                    imgIsFav.IsVisible = true;
+                    try
+                    {
+                        await bll.SetFav(bookid, userid.ToString(), true);
+                        imgAddFav.IsVisible = false;
+                        imgIsFav.IsVisible = true;
+                    }
+                    catch (Exception)
+                    {
+                        await DisplayAlert("Books Market", "Error occured, please try again later..", "Ok");
+                    }
                 }
                 else
                 {

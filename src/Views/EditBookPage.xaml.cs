@@ -173,7 +173,7 @@ namespace BookStore.Views
             {
                 await CrossMedia.Current.Initialize();
 
-                if (!CrossMedia.Current.IsCameraAvailable || !CrossMedia.Current.IsTakePhotoSupported)
+                if (!CrossMedia.Current.IsPickPhotoSupported)
                 {
                     await DisplayAlert("No Camera", ":( No camera avaialble.", "OK");
                     return;
@@ -242,7 +242,7 @@ namespace BookStore.Views
             }
             else
             {
-                lblbookMainclassification.Text = "نوع الكتاب";
+                lblbookclassification.Text = "نوع الكتاب";
             }
 
 

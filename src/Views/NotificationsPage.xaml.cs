@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Plugin.Connectivity;
@@ -50,7 +51,7 @@ namespace BookStore.Views
                 // The page is its own binding context so the IsBusy bindings in the XAML show and
                 // hide the loading overlay.
                 this.BindingContext = this;
-                LoadDatafromDB(true);
+                await LoadDatafromDB(true);
             }
             else
             {
@@ -73,7 +74,7 @@ namespace BookStore.Views
         /// ShowLoading controls whether the busy overlay is raised before the request and lowered
         /// after a successful load.
         /// </summary>
-        async void LoadDatafromDB(bool ShowLoading)
+        async Task LoadDatafromDB(bool ShowLoading)
         {
             if (ShowLoading)
             {
@@ -145,7 +146,7 @@ namespace BookStore.Views
         {
             if (IsConnected())
             {
-                LoadDatafromDB(true);
+                await LoadDatafromDB(true);
                 NewsList.EndRefresh();
                 IsBusy = false;
             }

@@ -106,7 +106,7 @@ namespace BookStore.Views
                 }
                 catch (Exception)
                 {
-
+                    await DisplayAlert("Books Market", "Error occured, please try again later..", "Ok");
                 }
 
             }

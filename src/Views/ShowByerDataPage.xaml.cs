@@ -53,8 +53,7 @@ namespace BookStore.Views
             }
             catch (Exception ex)
             {
-
-
+                await DisplayAlert("Books Market", "Error occured, please try again later..", "Ok");
             }
         }
         void Call_Tapped(object sender, EventArgs e)
@@ -75,7 +74,7 @@ namespace BookStore.Views
             }
             catch (Exception other)
             {
-                    
+                 DisplayAlert("Books Market", "Error occured, please try again later..", "Ok");
             }
         }
          async void whatsapp_Tapped(object sender, EventArgs e)

@@ -27,8 +27,13 @@ namespace ZXing.Net.Mobile.Forms
 
         public event ScanResultDelegate OnScanResult;
 
-        // What the camera does when it reads a code.
-        public void Scan(string text) => OnScanResult?.Invoke(new Result(text));
+        public bool IsScanning { get; set; } = true;
+
+        // What the camera does when it reads a code (nothing once scanning has stopped).
+        public void Scan(string text)
+        {
+            if (IsScanning) OnScanResult?.Invoke(new Result(text));
+        }
     }
 }
 

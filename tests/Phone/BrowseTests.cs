@@ -1,5 +1,6 @@
 using System.Net.Http.Json;
 using BookStore.ViewModel;
+using PhoneHost;
 using Xamarin.Forms;
 using Xunit;
 
@@ -60,6 +61,9 @@ public class BrowseTests
         phone.Do("back");
         Assert.Contains("Remove from favourites  #imgIsFav", phone.Do("tap Fav Book"));
         Assert.Contains("Add to favourites  #imgAddFav", phone.Do("tap Remove from favourites"));
+        Phone.UseServer("http://127.0.0.1:1");
+        Assert.Contains("ALERT Books Market: Error occured, please try again later..", phone.Do("tap Add to favourites"));
+        Assert.Contains("Add to favourites  #imgAddFav", phone.Do("answer Ok"));
     }
 
     [Fact]

@@ -32,8 +32,8 @@ namespace BookStore.Views.ModalPages
                 IsBusy = false;
                 busyindicator.IsBusy = false;
                 busyindicator.IsVisible = false;
-                // Offline, the picker closes at once without loading; the pop is not awaited.
-                Navigation.PopModalAsync();
+                // Offline, the picker closes without loading, once it has been pushed.
+                Device.BeginInvokeOnMainThread(() => Navigation.PopModalAsync());
             }
         }
         async void LoadDataApi(bool ShowLoading)
