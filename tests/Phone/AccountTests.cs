@@ -138,7 +138,7 @@ public class AccountTests
     public async Task MyBooksEditUpdatesPhotosAndTitleThenReloads()
     {
         int me = await f.Customer("mybooks@example.com");
-        string dropped = await Upload(), kept = "copy" + dropped;
+        string kept = await Upload(), dropped = await Upload();
         await f.Api.PostAsJsonAsync("Book/InsertBook", new { OwnerID = me, Title = "Edit Me", Price = 5, MainClassificationID = 2, ClassificationID = 6, StatusID = 2, BookImagesString = dropped + "," + kept });
         using var phone = SignedIn(me, "mybooks@example.com", out _);
         phone.Do("tap My Account");
