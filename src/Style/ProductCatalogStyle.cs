@@ -94,7 +94,7 @@ namespace BookStore.Style
                 }
             };
 
-            gy headerTemplateLoader = new gy();
+            HeaderTemplateLoader headerTemplateLoader = new HeaderTemplateLoader();
             DataTemplate headerDataTemplate = new DataTemplate(headerTemplateLoader.LoadDataTemplate);
             headerTemplateLoader.parentValues = new object[] { headerDataTemplate, this };
             headerTemplateLoader.root = this;

@@ -8,7 +8,7 @@ namespace BookStore.Style
         /// <summary>
         /// Template for the filter and sort option buttons
         /// </summary>
-        private sealed partial class gy
+        private sealed partial class HeaderTemplateLoader
         {
             internal object[] parentValues;
             internal ProductCatalogStyle root;
