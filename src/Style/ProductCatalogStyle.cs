@@ -37,7 +37,7 @@ namespace BookStore.Style
                     new Setter
                     {
                         Property = Label.LineHeightProperty,
-                        Value = (double)(Device.RuntimePlatform == "Android" ? 1.5 : -1)
+                        Value = Device.RuntimePlatform == "Android" ? 1.5 : -1
                     },
                     new Setter
                     {
@@ -351,7 +351,7 @@ namespace BookStore.Style
                     new Setter
                     {
                         Property = Label.LineHeightProperty,
-                        Value = (double)(Device.RuntimePlatform == "Android" ? 1.5 : -1)
+                        Value = Device.RuntimePlatform == "Android" ? 1.5 : -1
                     },
                 }
             };
@@ -412,7 +412,7 @@ namespace BookStore.Style
                     new Setter
                     {
                         Property = Label.LineHeightProperty,
-                        Value = (double)(Device.RuntimePlatform == "Android" ? 1.5 : -1)
+                        Value = Device.RuntimePlatform == "Android" ? 1.5 : -1
                     },
                     new Setter
                     {

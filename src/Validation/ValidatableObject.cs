@@ -63,7 +63,7 @@ namespace BookStore.Validation
 
 
         public override string ToString()
-            => string.Format("{0}", (object)Value);
+            => string.Format("{0}", Value);
 
         #endregion
 

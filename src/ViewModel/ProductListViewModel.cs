@@ -3,6 +3,7 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Threading.Tasks;
 using BookStore.Bll;
+using BookStore.Constants;
 using BookStore.Extensions;
 using BookStore.Model;
 using Syncfusion.ListView.XForms;
@@ -72,7 +73,7 @@ namespace BookStore.ViewModel
             this.Products = new ObservableCollection<Book>();
             // AddProducts is not awaited, so the constructor returns before the first page has
             // arrived.
-            _ = AddProducts(1, 10);
+            _ = AddProducts(1, AppConstants.NOofRows);
             LoadMoreItemsCommand = new Command<object>(this.LoadMoreItems, CanLoadMoreItems);
             tapCommand = new Command(OnItemTapped);
 
@@ -83,7 +84,7 @@ namespace BookStore.ViewModel
             this.EnableLoadMore = LoadMoreOption.AutoOnScroll;
             this.Products = new ObservableCollection<Book>();
             filter = f;
-            _ = AddProducts(1, 10, f);
+            _ = AddProducts(1, AppConstants.NOofRows, f);
             LoadMoreItemsCommand = new Command<object>(this.LoadMoreItems, CanLoadMoreItems);
             tapCommand = new Command(OnItemTapped);
 
@@ -112,8 +113,8 @@ namespace BookStore.ViewModel
             // Example: with 20 of 25 loaded, Count is 25 - 20 = 5 and Index is (21 / 10) + 1 = 3.
             int startindex = Products.Count;
             // Count is trimmed so the last request never asks for more than the remaining books.
-            int Count = (startindex + 10) >= totalItems ? totalItems - startindex : 10;
-            int Index = ((startindex + 1) / 10) + 1;
+            int Count = (startindex + AppConstants.NOofRows) >= totalItems ? totalItems - startindex : AppConstants.NOofRows;
+            int Index = ((startindex + 1) / AppConstants.NOofRows) + 1;
             // Busy until the page has arrived, so the list does not ask for the same page again.
             if (filter == null)
                 await AddProducts(Index, Count);

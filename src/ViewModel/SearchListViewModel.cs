@@ -1,4 +1,5 @@
 using BookStore.Bll;
+using BookStore.Constants;
 using BookStore.Extensions;
 using BookStore.Model;
 using FFImageLoading.Forms;
@@ -101,7 +102,7 @@ namespace BookStore.ViewModel
             // LoadMoreItemsCommand and TapCommand stay null.
             if (!string.IsNullOrEmpty(srch))
             {
-                _ = AddProducts(srch, 1, 10);
+                _ = AddProducts(srch, 1, AppConstants.NOofRowsSrch);
                 LoadMoreItemsCommand = new Command<object>(this.LoadMoreItems, CanLoadMoreItems);
                 tapCommand = new Command(OnItemTapped);
             }
@@ -124,7 +125,7 @@ namespace BookStore.ViewModel
                 // null commands.
                 if (f != null)
                 {
-                    _ = AddProducts(f, 1, 10);
+                    _ = AddProducts(f, 1, AppConstants.NOofRowsSrch);
                     LoadMoreItemsCommand = new Command<object>(this.LoadMoreItems, CanLoadMoreItems);
                     tapCommand = new Command(OnItemTapped);
                 }
@@ -166,8 +167,8 @@ namespace BookStore.ViewModel
             await Task.Delay(2500);
             int startindex = Products.Count;
             // Example: with 10 of 14 loaded, Count is 4 and Index is (11 / 10) + 1 = 2.
-            int Count = (startindex + 10) >= totalItems ? totalItems - startindex : 10;
-            int Index = ((startindex + 1) / 10) + 1;
+            int Count = (startindex + AppConstants.NOofRowsSrch) >= totalItems ? totalItems - startindex : AppConstants.NOofRowsSrch;
+            int Index = ((startindex + 1) / AppConstants.NOofRowsSrch) + 1;
             // Search text wins over the filter. Each constructor fills only one of them. Busy
             // until the page has arrived, so the list does not ask for the same page again.
             if (!string.IsNullOrEmpty(srch))

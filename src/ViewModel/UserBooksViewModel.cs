@@ -4,6 +4,7 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Linq;
 using System.Threading.Tasks;
+using BookStore.Constants;
 using BookStore.Model;
 using Xamarin.Essentials;
 using Xamarin.Forms;
@@ -42,7 +43,7 @@ namespace BookStore.ViewModel
             this.Products = new ObservableCollection<Book>();
             LoadMoreItemsCommand = new Command<object>(this.LoadMoreItems, CanLoadMoreItems);
             Navigation = navigation;
-            _ = AddProducts(1, 10);
+            _ = AddProducts(1, AppConstants.NOofRows);
         }
 
         protected abstract Task<IEnumerable<Book>> GetBooks(string custid, int index, int count);
@@ -55,8 +56,8 @@ namespace BookStore.ViewModel
         {
             IsBusy = true;
             int startindex = Products.Count;
-            int Count = (startindex + 10) >= totalItems ? totalItems - startindex : 10;
-            int Index = ((startindex + 1) / 10) + 1;
+            int Count = (startindex + AppConstants.NOofRows) >= totalItems ? totalItems - startindex : AppConstants.NOofRows;
+            int Index = ((startindex + 1) / AppConstants.NOofRows) + 1;
             await AddProducts(Index, Count);
             IsBusy = false;
         }

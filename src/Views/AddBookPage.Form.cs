@@ -1,4 +1,5 @@
 using BookStore.Bll;
+using BookStore.Constants;
 using BookStore.Model;
 using Plugin.FirebasePushNotification;
 using Plugin.Media;
@@ -60,7 +61,7 @@ namespace BookStore.Views
                         
                         // The "default.png" placeholder is dropped once real photos exist, so it
                         // is never mixed into a list of uploaded images.
-                        if(!string.IsNullOrEmpty(lblbookimagesurls.Text) && !lblbookimagesurls.Text.Trim().Equals("default.png")){
+                        if(!string.IsNullOrEmpty(lblbookimagesurls.Text) && !lblbookimagesurls.Text.Trim().Equals(AppConstants.DefaultImage)){
                             if (string.IsNullOrEmpty(BookImageURLs))
                             {
                                 BookImageURLs = lblbookimagesurls.Text;
@@ -71,8 +72,8 @@ namespace BookStore.Views
                         }
 
                     }
-                    else if (!string.IsNullOrEmpty(lblbookimagesurls.Text) && !lblbookimagesurls.Text.Trim().Equals("default.png")){
-                        if (!lblbookimagesurls.Text.Trim().Equals("default.png")) {
+                    else if (!string.IsNullOrEmpty(lblbookimagesurls.Text) && !lblbookimagesurls.Text.Trim().Equals(AppConstants.DefaultImage)){
+                        if (!lblbookimagesurls.Text.Trim().Equals(AppConstants.DefaultImage)) {
                             if (string.IsNullOrEmpty(BookImageURLs)) {
                                 BookImageURLs = lblbookimagesurls.Text;
                             }
@@ -83,11 +84,11 @@ namespace BookStore.Views
                         }
                     }
                     else {
-                        BookImageURLs = "default.png";
+                        BookImageURLs = AppConstants.DefaultImage;
                     }
 
                     // A failed upload answers "err", stored as the placeholder as on insert.
-                    b.BookImagesString = BookImageURLs.Replace("err","default.png");
+                    b.BookImagesString = BookImageURLs.Replace("err",AppConstants.DefaultImage);
 
                     flg = await bb.UpdateBook(b);
                     // Runs after UpdateBook has returned and only paces the progress dialog, about
@@ -153,13 +154,13 @@ namespace BookStore.Views
                         }
                     }
                     else {
-                        BookImageURLs = "default.png";
+                        BookImageURLs = AppConstants.DefaultImage;
                     }
 
                     // Every occurrence of "err" in the joined string becomes "default.png". For
                     // example, "a.jpg,err" is stored as "a.jpg,default.png", so the stored list
                     // keeps one entry per upload.
-                    b.BookImagesString = BookImageURLs.Replace("err","default.png");
+                    b.BookImagesString = BookImageURLs.Replace("err",AppConstants.DefaultImage);
 
                     flg = await bb.InsertBook(b);
                     // This runs only after InsertBook has finished. It just animates the dialog:
@@ -436,7 +437,7 @@ namespace BookStore.Views
 
                     // Only counts 1 to 5 fill the image slots. Each URL must parse as an absolute
                     // Uri, or the Uri constructor throws.
-                    if (book.BookImages.Length > 0 && lblbookimagesurls.Text != "default.png") {
+                    if (book.BookImages.Length > 0 && lblbookimagesurls.Text != AppConstants.DefaultImage) {
                         int len = book.BookImages.Length;
 
                         if (len == 1) {

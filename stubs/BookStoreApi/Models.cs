@@ -1,5 +1,5 @@
 // Stands in for the phone app's REST server: the records it keeps and answers, named as the client's
-// BookStore.Model properties (shared/analysis/D-api.md §3), and its in-memory store seeded from
+// BookStore.Model properties, and its in-memory store seeded from
 // BookStoreApi.seed.json.
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;

@@ -1,5 +1,5 @@
 // Stands in for the phone app's REST server (http://<host>:9092/Api/... and /books/index), written from the
-// client's calls (shared/analysis/D-api.md): an in-memory store seeded from BookStoreApi.seed.json; every
+// client's calls (src/Bll): an in-memory store seeded from BookStoreApi.seed.json; every
 // answer is 200 with JSON (null where there is nothing), shaped as the client's Newtonsoft models read it.
 using System.Net;
 using Microsoft.AspNetCore.StaticFiles;
