@@ -32,7 +32,7 @@ namespace BookStore.Views
 
             if (ChkLogin()) // user is already logged in
             {
-                bool flg = false;
+                bool updated = false;
                 using (var prog = UserDialogs.Instance.Progress("Saving..",
                     null, null, true, null))
                 {
@@ -40,7 +40,7 @@ namespace BookStore.Views
                     stkmain.Opacity = 0.4;
                     // Preferences returns 0 when no "UserID" is stored, so OwnerID is 0 in that
                     // case rather than an exception.
-                    int OwnerID = int.Parse(Preferences.Get("UserID", 0).ToString());
+                    int OwnerID = Preferences.Get("UserID", 0);
                     b.OwnerID = OwnerID;
                     b.SchoolName = autoComplete.Text;
                     b.Cuurency = "Sr";
@@ -90,7 +90,7 @@ namespace BookStore.Views
                     // A failed upload answers "err", stored as the placeholder as on insert.
                     b.BookImagesString = BookImageURLs.Replace("err",AppConstants.DefaultImage);
 
-                    flg = await bb.UpdateBook(b);
+                    updated = await bb.UpdateBook(b);
                     // Runs after UpdateBook has returned and only paces the progress dialog, about
                     // two seconds in total.
                     for (int i = 0; i < 100; i++)
@@ -99,7 +99,7 @@ namespace BookStore.Views
                         await Task.Delay(20);
                     }
                 }
-                if (flg)
+                if (updated)
                 {
                     stkbusy.IsVisible = false;
                     stkmain.Opacity = 1;
@@ -123,7 +123,7 @@ namespace BookStore.Views
         /// </summary>
         private async void SaveBookToDb(Book b)
         {
-            bool flg = false;
+            bool saved = false;
 
             if (ChkLogin()) // user is already logged in
             {
@@ -132,7 +132,7 @@ namespace BookStore.Views
                 {
                     stkbusy.IsVisible = true;
                     stkmain.Opacity = 0.4;
-                    int OwnerID = int.Parse(Preferences.Get("UserID", 0).ToString());
+                    int OwnerID = Preferences.Get("UserID", 0);
                     b.OwnerID = OwnerID;
                     b.SchoolName = autoComplete.Text;
                     b.Cuurency = "Sr";
@@ -162,7 +162,7 @@ namespace BookStore.Views
                     // keeps one entry per upload.
                     b.BookImagesString = BookImageURLs.Replace("err",AppConstants.DefaultImage);
 
-                    flg = await bb.InsertBook(b);
+                    saved = await bb.InsertBook(b);
                     // This runs only after InsertBook has finished. It just animates the dialog:
                     // 100 steps of 20 ms hold it open about two more seconds before the result
                     // alert appears.
@@ -173,7 +173,7 @@ namespace BookStore.Views
                 }
                 // The busy overlay is hidden on both branches. Clr runs only after a successful
                 // insert, so on failure the form keeps what the user typed.
-                if (flg) {
+                if (saved) {
                     stkbusy.IsVisible = false;
                     stkmain.Opacity = 1;
                     await DisplayAlert("Books Market", "Your book has been sent successfully", "Ok"); Clr(); 
@@ -262,22 +262,22 @@ namespace BookStore.Views
         private bool IsValid()
         {
             string msg = string.Empty;
-            bool flg = true;
+            bool isValid = true;
 
             if (string.IsNullOrWhiteSpace(txttitle.Text))
             {
                 msg = "Enter book title";
-                flg = false;
+                isValid = false;
             }
             else if (lblmainclassID.Text == "0")
             {
                 msg = "Enter book classification";
-                flg = false;
+                isValid = false;
             }
             else if (lblclassID.Text == "0")
             {
                 msg = "Enter book type";
-                flg = false;
+                isValid = false;
             }
             else
             {
@@ -290,31 +290,31 @@ namespace BookStore.Views
                         if (lblgradeid.Text == "0")
                         {
                             msg = "Select grade";
-                            flg = false;
+                            isValid = false;
                         }
                         else if (lblsubjectid.Text == "0")
                         {
                             msg = "Select subject";
-                            flg = false;
+                            isValid = false;
                         }
                     }
                 }
                 // A price is required only when the book is not marked free. Free books already
                 // hold "0.0" from IsFree_Toggled.
-                if (flg && IsFree.IsToggled == false)
+                if (isValid && IsFree.IsToggled == false)
                 {
                     if (string.IsNullOrWhiteSpace(txtprice.Text))
                     {
                         msg = "Enter book price";
-                        flg = false;
+                        isValid = false;
                     }
                 }
             }
             // DisplayAlert is not awaited, so false is returned while the alert is still showing.
-            if (!flg)
+            if (!isValid)
                 DisplayAlert("Books Market", msg, "oK");
 
-            return flg;
+            return isValid;
         }
 
         /// <summary>
@@ -340,7 +340,7 @@ namespace BookStore.Views
         /// </summary>
         private void radstatus_CheckedChanged(object sender, Syncfusion.XForms.Buttons.CheckedChangedEventArgs e)
         {
-            if (((SfRadioButton)e.CurrentItem).Text.Contains("New"))
+            if (e.CurrentItem.Text.Contains("New"))
             {
                 lblstatusid.Text = "1";
             }
@@ -348,12 +348,12 @@ namespace BookStore.Views
             // The checks run in order and later matches overwrite earlier ones. Text containing
             // both "New" and "Used" therefore passes all three checks, and ends at 3 only when it
             // also contains the exact phrase "New as Used".
-            if (((SfRadioButton)e.CurrentItem).Text.Contains("Used"))
+            if (e.CurrentItem.Text.Contains("Used"))
             {
                 lblstatusid.Text = "2";
             }
 
-            if (((SfRadioButton)e.CurrentItem).Text.Contains("New as Used"))
+            if (e.CurrentItem.Text.Contains("New as Used"))
             {
                 lblstatusid.Text = "3";
             }

@@ -76,10 +76,10 @@ namespace BookStore.Views
 
                         LookUpsBll lk = new LookUpsBll();
 
-                        List<string> l= await lk.GetSchools(1, 10, srch);
+                        List<string> schoolNames= await lk.GetSchools(1, 10, srch);
 
-                        autoComplete.DataSource = l;
-                        autoComplete.AutoCompleteSource = l;
+                        autoComplete.DataSource = schoolNames;
+                        autoComplete.AutoCompleteSource = schoolNames;
 
 
                         busyindicator.IsVisible = false;
@@ -791,7 +791,7 @@ namespace BookStore.Views
         {
 
 
-            Boolean ss = false;
+            Boolean confirmed = false;
 
             if (IsValid())
             {
@@ -801,17 +801,17 @@ namespace BookStore.Views
                 if (!EditMode)
                 {
 
-                    ss = await DisplayAlert("Books Market", "The book will be send , are you sure ?", "Ok", "Cancel");
+                    confirmed = await DisplayAlert("Books Market", "The book will be send , are you sure ?", "Ok", "Cancel");
                 }
                 else
                 {
-                    ss = await DisplayAlert("Books Market", "The book will be updated , are you sure ?", "Ok", "Cancel");
+                    confirmed = await DisplayAlert("Books Market", "The book will be updated , are you sure ?", "Ok", "Cancel");
                 }
 
 
 
 
-                if (ss)
+                if (confirmed)
                 {
 
 

@@ -86,7 +86,7 @@ namespace BookStore.Views
         bool exittconf;
         public bool ChkLogin()
         {
-            bool rBool = false;
+            bool isLoggedIn = false;
             if (Preferences.ContainsKey("UserID"))
             {
                 // A stored UserID of 0 counts as logged out and shows an alert, while a missing
@@ -98,12 +98,12 @@ namespace BookStore.Views
                 }
                 else
                 {
-                    rBool = true;
+                    isLoggedIn = true;
                 }
             }
             else
-                rBool = false;
-            return rBool;
+                isLoggedIn = false;
+            return isLoggedIn;
         }
         /// <summary>
         /// Nothing is sent when offline. Being async void, it cannot be awaited, and any exception

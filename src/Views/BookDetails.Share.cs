@@ -59,9 +59,8 @@ namespace BookStore.Views
                 // shared.
                 Log("Share book " + b.Title + "_Bookid_" + b.ID);
             }
-            catch (Exception excs)
+            catch (Exception)
             {
-                _ = excs;
                 await DisplayAlert("Books Market", "Cannot share at this time, try again later..", "Ok");
                 IsBusy = false;
             }

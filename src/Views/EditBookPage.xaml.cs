@@ -91,38 +91,38 @@ namespace BookStore.Views
                 return;
 
 
-            var f1 = e.NewItems[0] as MediaFile;
+            var newFile = e.NewItems[0] as MediaFile;
             // Slot visibility, not the files collection, decides which slot is free. A hidden slot
             // counts as empty and gets refilled.
             if (!img1.IsVisible)
             {
-                img1.Source = ImageSource.FromFile(f1.Path);
+                img1.Source = ImageSource.FromFile(newFile.Path);
                 img1.IsVisible = true;
                 btndel1.IsVisible = true;
             }
             else if (!img2.IsVisible)
             {
-                img2.Source = ImageSource.FromFile(f1.Path);
+                img2.Source = ImageSource.FromFile(newFile.Path);
                 img2.IsVisible = true;
                 btndel2.IsVisible = true;
             }
             else if (!img3.IsVisible)
             {
-                img3.Source = ImageSource.FromFile(f1.Path);
+                img3.Source = ImageSource.FromFile(newFile.Path);
                 img3.IsVisible = true;
                 btndel3.IsVisible = true;
 
             }
             else if (!img4.IsVisible)
             {
-                img4.Source = ImageSource.FromFile(f1.Path);
+                img4.Source = ImageSource.FromFile(newFile.Path);
                 img4.IsVisible = true;
                 btndel4.IsVisible = true;
 
             }
             else if (!img5.IsVisible)
             {
-                img5.Source = ImageSource.FromFile(f1.Path);
+                img5.Source = ImageSource.FromFile(newFile.Path);
                 img5.IsVisible = true;
                 btndel5.IsVisible = true;
 

@@ -44,8 +44,8 @@ namespace BookStore.Views
                 {
                     // DisplayAlert returns true for the accept button ("Try again") and false for
                     // "Cancel".
-                    bool ss = await DisplayAlert("Books Market", "No internet connection", "Try again", "Cancel");
-                    if (ss)
+                    bool tryAgain = await DisplayAlert("Books Market", "No internet connection", "Try again", "Cancel");
+                    if (tryAgain)
                         continue;
                     else
                         await Navigation.PopAsync();
@@ -67,10 +67,10 @@ namespace BookStore.Views
                     Bookbll bookbll = new Bookbll();
                
                     // A missing "UserID" preference is sent as "0".
-                    Book product2 =await   bookbll.GetBookDetails(product.ID.ToString(),Preferences.Get("UserID", 0).ToString());
-                    if (product2 != null)
+                    Book details =await   bookbll.GetBookDetails(product.ID.ToString(),Preferences.Get("UserID", 0).ToString());
+                    if (details != null)
                     {
-                        BookDetails page = new BookDetails(product2);
+                        BookDetails page = new BookDetails(details);
                         // The list is rebuilt whenever the details page raises its callback.
                         page.CallbackEvent += (senderr, ee) =>
                         {

@@ -42,9 +42,9 @@ namespace BookStore.Views
                     }
                 }
             }
-            Device.BeginInvokeOnMainThread(lOAD2);
+            Device.BeginInvokeOnMainThread(ShowLoadingProgress);
         }
-        async void lOAD2()
+        async void ShowLoadingProgress()
         {
             // Disposing the progress dialog at the end of this block closes it, so it stays up
             // only until the view model is set.

@@ -27,16 +27,16 @@ namespace BookStore.Views
             LoadData();
             // Logging starts after the load begins and runs only when online; any failure while
             // logging is ignored.
-            AddlOG(data);
+            AddLog(data);
         }
-        async void AddlOG(string d)
+        async void AddLog(string data)
         {
             if (IsConnected())
             {
                 try
                 {
                     Bll.AppDataBll appdatabll = new Bll.AppDataBll();
-                    Model.Log log = new Model.Log() { Action = "Notification opened " + d };
+                    Model.Log log = new Model.Log() { Action = "Notification opened " + data };
                     await appdatabll.Insertlog(log);
                 }
                 catch (Exception)

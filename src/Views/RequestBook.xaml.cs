@@ -83,10 +83,10 @@ namespace BookStore.Views
             {
                 try
                 {
-                    var book = (Request)e.Item;
-                    if (book != null)
+                    var request = (Request)e.Item;
+                    if (request != null)
                     {
-                        var answer = await DisplayAlert("Books Market", "Delete request for this book " + book.ISBN + " " + book.Title, "OK", "Cancel");
+                        var answer = await DisplayAlert("Books Market", "Delete request for this book " + request.ISBN + " " + request.Title, "OK", "Cancel");
                         if (answer)
                         {
                             if (IsConnected())
@@ -94,7 +94,7 @@ namespace BookStore.Views
                                 var bl = new Bll.Bookbll();
                                 // The ID string is what identifies the row; the "0" is passed as
                                 // given.
-                                await bl.DeleteCustomerRequest(book.ISBN, "0", book.ID.ToString());
+                                await bl.DeleteCustomerRequest(request.ISBN, "0", request.ID.ToString());
                                 LoadData();
                             }
 

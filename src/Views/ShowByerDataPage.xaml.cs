@@ -83,19 +83,19 @@ namespace BookStore.Views
             {
                 // Reads the full number from the hidden lblmobile, not from the masked label. A
                 // null number makes Trim throw, which the catch below reports as an alert.
-                string Owner = lblmobile.Text.Trim();
+                string ownerMobile = lblmobile.Text.Trim();
                 if (Device.RuntimePlatform == Device.Android)
                 {
                     // Rewrites the "00966" dialing prefix into "+966" form before opening the
                     // chat.
-                    Xamarin.Forms.OpenWhatsApp.Chat.Open(Owner.Replace("00966" , "+966"), null);
-                    Log("whatsapp Owner "+ Owner  , book.ID);
+                    Xamarin.Forms.OpenWhatsApp.Chat.Open(ownerMobile.Replace("00966" , "+966"), null);
+                    Log("whatsapp Owner "+ ownerMobile  , book.ID);
                 }
                 // On iOS the chat opens through the platform IWhatsapp service; other platforms do
                 // nothing.
                 if (Device.RuntimePlatform == Device.iOS)
                 {
-                    DependencyService.Get<IWhatsapp>().sendMessage(Owner.Replace("00966" , "+966"));
+                    DependencyService.Get<IWhatsapp>().sendMessage(ownerMobile.Replace("00966" , "+966"));
                 }
             }
             catch (Exception ex)

@@ -52,12 +52,12 @@ namespace BookStore.Views
             
         }
 
-        async void LocalCallback(string obj)
+        async void LocalCallback(string bookId)
         { 
             if (IsConnected())
             {
                 BookStore.Bll.Bookbll bl = new BookStore.Bll.Bookbll();
-                var Book = await bl.GetBookDetails(obj, Preferences.Get("UserID", 0).ToString());
+                var Book = await bl.GetBookDetails(bookId, Preferences.Get("UserID", 0).ToString());
 
                 // A null result means no book was found, so the page stays put.
                 if (Book != null)

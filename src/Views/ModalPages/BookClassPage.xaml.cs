@@ -47,8 +47,8 @@ namespace BookStore.Views.ModalPages
                 busyindicator.IsVisible = true;
                 try
                 {
-                    var data = new LookUpsBll();
-                    var res = await data.GetClassification(id);
+                    var bll = new LookUpsBll();
+                    var res = await bll.GetClassification(id);
                     // Assigning ItemsSource here replaces the XAML binding, so the list shows
                     // exactly what the server returned.
                     listview.ItemsSource = res;
@@ -73,9 +73,9 @@ namespace BookStore.Views.ModalPages
         private async void listview_ItemTapped(object sender, ItemTappedEventArgs e)
         {
             // Tapped items must be Model.BookClassifiation, otherwise this cast throws.
-            var obj = (Model.BookClassifiation)e.Item;
+            var classification = (Model.BookClassifiation)e.Item;
             // The title and ID go back to the add-book page before the pop-up closes.
-            page.SetClassification(obj.Title, obj.ID);
+            page.SetClassification(classification.Title, classification.ID);
             await Navigation.PopModalAsync();
             listview.SelectedItem = null;
         }

@@ -75,10 +75,10 @@ namespace BookStore.Views.ModalPages
                    LookUpsBll bll = new LookUpsBll();
                     // The list is filled from GetCities(1) whatever the caller's cityid, so that
                     // id only gets through the connectivity check and is never used.
-                    var List =await bll.GetCities(1);
+                    var cities =await bll.GetCities(1);
                     // Assigning ItemsSource here replaces the XAML binding, which names a property
                     // this page does not define.
-                    listview.ItemsSource = List;
+                    listview.ItemsSource = cities;
                     if (ShowLoading)
                     {
                         IsBusy = false;

@@ -53,9 +53,9 @@ namespace BookStore.Views.ModalPages
 
                 try
                 {
-                    var data =new  LookUpsBll();
+                    var bll =new  LookUpsBll();
 
-                    var result = await data.GetSubjects();
+                    var result = await bll.GetSubjects();
 
                     // The result overrides the Grades binding on listviewen only. listviewar keeps
                     // its XAML binding and is hidden here.

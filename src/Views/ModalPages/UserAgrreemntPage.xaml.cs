@@ -38,11 +38,10 @@ namespace BookStore.Views.ModalPages
                 }
                 else
                 {
-                    var result = await DisplayAlert("Books Market",
+                    // True for "Try again"; "Cancel" leaves the web view empty.
+                    tryAgain = await DisplayAlert("Books Market",
                                     "No internet connection",
                                     "Try again", "Cancel");
-                    // True for "Try again"; "Cancel" leaves the web view empty.
-                    tryAgain = result;
                 }
             }
         }
