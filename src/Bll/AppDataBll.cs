@@ -63,8 +63,7 @@ namespace BookStore.Bll
             var url = ApiConstants.BaseWCFUrl + ApiConstants.GetAppData;
             try
             {
-                var lst = await _genericRepository.GetAsync<AppData>(url, "");
-                return lst;
+                return await _genericRepository.GetAsync<AppData>(url, "");
             }
             catch
             {

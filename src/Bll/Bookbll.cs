@@ -277,9 +277,9 @@ namespace BookStore.Bll
 
 
         #region Host
-        public async Task<IEnumerable<Book>> SearchBooks(string srch, int skp = 0, int no = 0)
+        public async Task<IEnumerable<Book>> SearchBooks(string srch, int pageno = 0, int no = 0)
         {
-            string URL = ApiConstants.BaseWCFUrl + ApiConstants.SearchBook + Uri.EscapeDataString(srch ?? string.Empty) + "&pageno=" + skp + "&noofrows=" + no;
+            string URL = ApiConstants.BaseWCFUrl + ApiConstants.SearchBook + Uri.EscapeDataString(srch ?? string.Empty) + "&pageno=" + pageno + "&noofrows=" + no;
             var response = await _genericRepository.GetAsync<List<Book>>(URL, "");
             if (response != null)
             {
@@ -287,9 +287,9 @@ namespace BookStore.Bll
             }
             return Booklstt;
         }
-        public async Task<IEnumerable<Book>> GetLatesBooks(int skp = 0, int no = 0)
+        public async Task<IEnumerable<Book>> GetLatesBooks(int pageno = 0, int no = 0)
         {
-            string URL = ApiConstants.BaseWCFUrl + ApiConstants.GetLatestBook + skp + "&noofrows=" + no;
+            string URL = ApiConstants.BaseWCFUrl + ApiConstants.GetLatestBook + pageno + "&noofrows=" + no;
             var response = await _genericRepository.GetAsync<List<Book>>(URL, "");
             if (response != null)
             {
@@ -297,9 +297,9 @@ namespace BookStore.Bll
             }
             return Booklstt;
         }
-        public async Task<IEnumerable<Book>> FilterBooks(BookFilter f, int skp = 0, int no = 0)
+        public async Task<IEnumerable<Book>> FilterBooks(BookFilter f, int pageno = 0, int no = 0)
         {
-            string URL = ApiConstants.BaseWCFUrl + ApiConstants.FilterBook + skp + "&noofrows=" + no;
+            string URL = ApiConstants.BaseWCFUrl + ApiConstants.FilterBook + pageno + "&noofrows=" + no;
             try
             {
                 var response = await _genericRepository.PostAsync<BookFilter, IEnumerable<Book>>(URL, f, "");
@@ -322,9 +322,9 @@ namespace BookStore.Bll
             return await _genericRepository.GetAsync<Book>(URL, "");
         }
 
-        public async Task<IEnumerable<Book>> GetMyBooks(string custid, int skp, int no)
+        public async Task<IEnumerable<Book>> GetMyBooks(string custid, int pageno, int no)
         {
-            string URL = ApiConstants.BaseWCFUrl + ApiConstants.GetMyBooks + custid + "&pageno=" + skp + "&noofrows=" + no;
+            string URL = ApiConstants.BaseWCFUrl + ApiConstants.GetMyBooks + custid + "&pageno=" + pageno + "&noofrows=" + no;
             var response = await _genericRepository.GetAsync<List<Book>>(URL, "");
             if (response != null)
             {
@@ -487,9 +487,9 @@ namespace BookStore.Bll
 
         }
 
-        public async Task<IEnumerable<Book>> GetFavsBooks(string custid, int skp, int no)
+        public async Task<IEnumerable<Book>> GetFavsBooks(string custid, int pageno, int no)
         {
-            string URL = ApiConstants.BaseWCFUrl + ApiConstants.GetFavBooks + custid + "&pageno=" + skp + "&noofrows=" + no;
+            string URL = ApiConstants.BaseWCFUrl + ApiConstants.GetFavBooks + custid + "&pageno=" + pageno + "&noofrows=" + no;
             var response = await _genericRepository.GetAsync<List<Book>>(URL, "");
             if (response != null)
             {

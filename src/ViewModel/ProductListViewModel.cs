@@ -134,10 +134,9 @@ namespace BookStore.ViewModel
                 {
                     return;
                 }
-                var rese = res.ToObservableCollection();
                 // The total count rides on every book, so it is read from the first one. An empty
                 // non-null result throws here, and the catch leaves the list unchanged.
-                totalItems = rese[0].TotalNo;
+                totalItems = res.ToObservableCollection()[0].TotalNo;
                 foreach (var i in res)
                     Products.Add(i);
             }
@@ -155,8 +154,7 @@ namespace BookStore.ViewModel
                 {
                     return;
                 }
-                var rese = res.ToObservableCollection();
-                totalItems = rese[0].TotalNo;
+                totalItems = res.ToObservableCollection()[0].TotalNo;
                 foreach (var i in res)
                     Products.Add(i);
             }

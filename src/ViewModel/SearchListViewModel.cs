@@ -192,11 +192,10 @@ namespace BookStore.ViewModel
                 Bookbll bb = new Bookbll();
                 var res = await bb.SearchBooks(srch, index, count);
                 // A null page, even a later one, sets ShownoResult. An empty non-null page throws
-                // at rese[0], and the catch leaves ShownoResult as it was.
+                // at [0], and the catch leaves ShownoResult as it was.
                 if (res != null)
                 {
-                    var rese = res.ToObservableCollection();
-                    totalItems = rese[0].TotalNo;
+                    totalItems = res.ToObservableCollection()[0].TotalNo;
                     foreach (var i in res)
                         Products.Add(i);
                     // The flag is recomputed from the reported total after every page, not from
@@ -223,10 +222,9 @@ namespace BookStore.ViewModel
                 var res = await bb.FilterBooks(f, index, count);
                 if (res != null)
                 {
-                    var rese = res.ToObservableCollection();
                     // Same rule as the search path: the total is taken from the first book of the
                     // page.
-                    totalItems = rese[0].TotalNo;
+                    totalItems = res.ToObservableCollection()[0].TotalNo;
                     foreach (var i in res)
                         Products.Add(i);
                     if (totalItems == 0)

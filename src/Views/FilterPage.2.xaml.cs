@@ -72,12 +72,12 @@ namespace BookStore.Views
 
                 IRestService restService = new RestService();
                 var cities = await restService.GetCityNames();
-                foreach (var Cities in cities.ListofCity)
+                foreach (var cityItem in cities.ListofCity)
                 {
                      _colleges.Add(new School
                     {
-                        SchoolId = Cities.ID,
-                        SchoolName = Cities.Value
+                        SchoolId = cityItem.ID,
+                        SchoolName = cityItem.Value
                     });
                 }
 
@@ -154,8 +154,7 @@ namespace BookStore.Views
                 if (!isTest && ListofBooks.Count == 0 && !isorignalCity)
                 {
 
-                    string obj = JsonConvert.SerializeObject(lbcity.Text.Replace(";", ",").Replace(" ", "").Split(','));
-                    city = obj;
+                    city = JsonConvert.SerializeObject(lbcity.Text.Replace(";", ",").Replace(" ", "").Split(','));
 
                     filter = JsonConvert.SerializeObject(auth);
 
@@ -212,13 +211,12 @@ namespace BookStore.Views
                     var school = autoCompleteSchool.SelectedItem as School;
                     // The selected school ID is split on '!' and the entries already in schoolID
                     // are appended; schoolID must hold a List<object> here or the loop throws.
-                    List<object> auth = school.SchoolId.ToString().Split('!').ToList<object>();
+                    List<object> schoolIds = school.SchoolId.ToString().Split('!').ToList<object>();
                     foreach (var x in schoolID as List<object>)
                     {
-                        auth.Add(x);
+                        schoolIds.Add(x);
                     }
-                    string obj1 = JsonConvert.SerializeObject(auth);
-                    schoolIDS = obj1;
+                    schoolIDS = JsonConvert.SerializeObject(schoolIds);
 
                 }
 
@@ -233,15 +231,13 @@ namespace BookStore.Views
                     {
                         if (lbcity.Text.Contains(";"))
                         {
-                            string[] auth = lbcity.Text.Replace(";", ",").Replace(" ", "").Split(',');
-                            string categories = JsonConvert.SerializeObject(auth);
-                            city = categories;
+                            string[] cityNames = lbcity.Text.Replace(";", ",").Replace(" ", "").Split(',');
+                            city = JsonConvert.SerializeObject(cityNames);
                         }
                         else
                         {
                             string[] collegeCityID = new string[] { lbcity.Text.Replace(" ", "") };
-                            string categories = JsonConvert.SerializeObject(collegeCityID);
-                            city = categories;
+                            city = JsonConvert.SerializeObject(collegeCityID);
                         }
                     }
                    
@@ -251,8 +247,7 @@ namespace BookStore.Views
                 counter = 2;
 
                 // This replaces whatever was put into city above with the serialized cityID list.
-                string obj = JsonConvert.SerializeObject(cityID as List<int>);
-                city = obj;
+                city = JsonConvert.SerializeObject(cityID as List<int>);
                 // The filter reads the city text back from settings, so it has to be stored before
                 // Filter is called.
                 CrossSettings.Current.AddOrUpdateValue(ActiveConstant.Filterlbcity, lbcity.Text);

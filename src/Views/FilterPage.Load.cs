@@ -41,8 +41,8 @@ namespace BookStore.Views
                     // under a spinner.
                     busyindicator1.IsVisible = false;
                     busyindicator.IsVisible = false;
-                    bool con = await DisplayAlert("Books Market", "No internet connection", "Try again", "Cancel");
-                    if (con)
+                    bool tryAgain = await DisplayAlert("Books Market", "No internet connection", "Try again", "Cancel");
+                    if (tryAgain)
                     {
                         continue;
                     }
@@ -81,8 +81,8 @@ namespace BookStore.Views
                 {
                     busyindicator1.IsVisible = false;
                     busyindicator.IsVisible = false;
-                    bool con = await DisplayAlert("Books Market", "No internet connection", "Try again", "Cancel");
-                    if (con)
+                    bool tryAgain = await DisplayAlert("Books Market", "No internet connection", "Try again", "Cancel");
+                    if (tryAgain)
                     {
                         continue;
                     }
@@ -114,8 +114,8 @@ namespace BookStore.Views
                 {
                     busyindicator1.IsVisible = false;
                     busyindicator.IsVisible = false;
-                    bool con = await DisplayAlert("Books Market", "No internet connection", "Try again", "Cancel");
-                    if (con)
+                    bool tryAgain = await DisplayAlert("Books Market", "No internet connection", "Try again", "Cancel");
+                    if (tryAgain)
                     {
                         continue;
                     }
@@ -181,9 +181,9 @@ namespace BookStore.Views
                 }
                 else
                 {
-                    bool con = await DisplayAlert("Books Market", "No internet connection", "Try again", "Cancel");
+                    bool tryAgain = await DisplayAlert("Books Market", "No internet connection", "Try again", "Cancel");
                     // Unlike Load, cancelling here just drops the change and stays on the page.
-                    if (!con)
+                    if (!tryAgain)
                     {
                         return;
                     }

@@ -92,8 +92,8 @@ namespace BookStore.Views
             if (IsConnected())
             {
                 BookStore.Bll.LookUpsBll lkp = new LookUpsBll();
-                IEnumerable<BookMainClassifiation> lstprobandenginee = await lkp.GetMainClassification();
-                radmainclass.ItemsSource = lstprobandenginee.ToObservableCollection();
+                IEnumerable<BookMainClassifiation> lstmainclass = await lkp.GetMainClassification();
+                radmainclass.ItemsSource = lstmainclass.ToObservableCollection();
                 IEnumerable<BookClassifiation> lstclass = await lkp.GetClassification(0);
                 radclass.ItemsSource = lstclass.ToObservableCollection();
                 // Loads the main classifications a second time so that dblstmainclass is populated
@@ -113,8 +113,7 @@ namespace BookStore.Views
                 // this loop throws on null.
                 foreach (BookMainClassifiation s in dblstmainclass)
                 {
-                    var x = s.ID;
-                    if (x.ToString() == filter.MainClass)
+                    if (s.ID.ToString() == filter.MainClass)
                     {
                         ob.Add(s);
                         txtmaincalss.Text = filter.MainClass;
@@ -138,8 +137,7 @@ namespace BookStore.Views
                     }
                     foreach (BookClassifiation s in dblstclass)
                     {
-                        var x = s.ID;
-                        if (x.ToString() == filter.Classification)
+                        if (s.ID.ToString() == filter.Classification)
                         {
                             obclass.Add(s);
                             txtcalss.Text = filter.Classification;
@@ -185,7 +183,7 @@ namespace BookStore.Views
                 }
                 if (!string.IsNullOrEmpty(filter.Subject))
                 {
-                    var ex = new ObservableCollection<Subjects>();
+                    var obsubj = new ObservableCollection<Subjects>();
                     // A filter with subjects but no grade loads the subjects here.
                     if (dblstsubj == null)
                     {
@@ -201,7 +199,7 @@ namespace BookStore.Views
                             {
                                 if (s.ID.ToString() == id)
                                 {
-                                    ex.Add(s);
+                                    obsubj.Add(s);
                                     if (string.IsNullOrEmpty(txtsubj.Text))
                                     {
                                         txtsubj.Text = s.ID.ToString();
@@ -214,7 +212,7 @@ namespace BookStore.Views
                             }
 
                         }
-                        chipSubjects.SelectedItems = ex.ToObservableCollection();
+                        chipSubjects.SelectedItems = obsubj.ToObservableCollection();
                         chipSubjects.IsVisible = true;
                     }
                 }

@@ -66,48 +66,48 @@ namespace BookStore.Views
             };
 
             // A null result means the credentials were rejected.
-            var obj = await customerbll.Login(person);
-            if (obj != null)
+            var account = await customerbll.Login(person);
+            if (account != null)
             {
                 if (!Preferences.ContainsKey("UserID"))
                 {
-                    Preferences.Set("UserID", obj.ID);
+                    Preferences.Set("UserID", account.ID);
 
                 }
 
                 // Set always overwrites, so the stored values end up belonging to the account just
                 // signed in and replace any earlier one.
-                Preferences.Set("UserID", obj.ID);
+                Preferences.Set("UserID", account.ID);
                 if (!Preferences.ContainsKey("Name"))
                 {
-                    Preferences.Set("Name", obj.Name);
+                    Preferences.Set("Name", account.Name);
 
                 }
 
-                Preferences.Set("Name", obj.Name);
+                Preferences.Set("Name", account.Name);
                 if (!Preferences.ContainsKey("Email"))
                 {
-                    Preferences.Set("Email", obj.Email);
+                    Preferences.Set("Email", account.Email);
 
                 }
 
-                Preferences.Set("Email", obj.Email);
+                Preferences.Set("Email", account.Email);
                 if (!Preferences.ContainsKey("City"))
                 {
-                    Preferences.Set("City", obj.City);
+                    Preferences.Set("City", account.City);
 
                 }
 
-                Preferences.Set("City", obj.City);
+                Preferences.Set("City", account.City);
                 if (!Preferences.ContainsKey("CityID"))
                 {
-                    Preferences.Set("CityID", obj.CityID);
+                    Preferences.Set("CityID", account.CityID);
 
                 }
 
-                Preferences.Set("CityID", obj.CityID);
+                Preferences.Set("CityID", account.CityID);
 
-                NotificationSubscrip(obj.ID.ToString());
+                NotificationSubscrip(account.ID.ToString());
 
 
 

@@ -347,10 +347,8 @@ namespace BookStore.Views
 
                 if (httpResponse.Outcome == OutcomeType.Failure)
                     await DisplayAlert("Books Market", "Error occured, please try again later..", "Ok");
-                var data = httpResponse.Result;
-
                 // Only 0 and -1 mark the data as rejected. Any other result leaves ret unchanged.
-                switch (data)
+                switch (httpResponse.Result)
                 {
                     case 0:
                         ret = 1;
@@ -376,11 +374,11 @@ namespace BookStore.Views
 
         }
 
-       async void CheckData(Customer e)
+       async void CheckData(Customer customer)
         {
             // The txtname.Text null test comes first, so a blank entry counts as missing before
             // customerName is examined.
-            if (txtname.Text == null || string.IsNullOrEmpty(e.customerName) || e.customerName.Length < 1)
+            if (txtname.Text == null || string.IsNullOrEmpty(customer.customerName) || customer.customerName.Length < 1)
             {
                 lblerrname.IsVisible = true;
                 lblerrname.Text = AppResources.RequiredField;
@@ -392,7 +390,7 @@ namespace BookStore.Views
             }
             // MaxLength is 9, so the length test means the local part must be exactly nine
             // characters.
-            if (txtmobile.Text == null || string.IsNullOrEmpty(e.mobile) || e.mobile.Length < 1 || txtmobile.Text.Length < 9)
+            if (txtmobile.Text == null || string.IsNullOrEmpty(customer.mobile) || customer.mobile.Length < 1 || txtmobile.Text.Length < 9)
             {
                 lblerrmobile.IsVisible = true;
                 lblerrmobile.Text = AppResources.RequiredField;
@@ -403,10 +401,10 @@ namespace BookStore.Views
                 // "966512345678" they are "966", "5", "1" and "2345", so the last three characters
                 // are not parsed here.
                 long s1, s2, s3, s4; 
-                if (Int64.TryParse(e.mobile.Substring(0, 3), out s1) != false 
-                    && Int64.TryParse(e.mobile.Substring(3, 1), out s2) != false 
-                    && Int64.TryParse(e.mobile.Substring(4, 1), out s3) != false 
-                    && Int64.TryParse(e.mobile.Substring(5, 4), out s4) != false)
+                if (Int64.TryParse(customer.mobile.Substring(0, 3), out s1) != false 
+                    && Int64.TryParse(customer.mobile.Substring(3, 1), out s2) != false 
+                    && Int64.TryParse(customer.mobile.Substring(4, 1), out s3) != false 
+                    && Int64.TryParse(customer.mobile.Substring(5, 4), out s4) != false)
                 {
                     lblerrmobile.IsVisible = false;
                     lblerrmobile.Text = "";
@@ -417,7 +415,7 @@ namespace BookStore.Views
                      lblerrmobile.Text =AppResources.NumberOnly;
                 }
             }
-            if (txtpass.Text == null || string.IsNullOrEmpty(e.customerPassword) || e.customerPassword.Length < 1)
+            if (txtpass.Text == null || string.IsNullOrEmpty(customer.customerPassword) || customer.customerPassword.Length < 1)
             {
                 lblerrpass.IsVisible = true;
                 lblerrpass.Text = AppResources.RequiredField;
@@ -431,7 +429,7 @@ namespace BookStore.Views
 
             // Only null counts as missing here. An empty or blank string goes to chkmail and is
             // judged by IsValidEmail.
-            if (e.eMail == null)
+            if (customer.eMail == null)
             {
                 lblerremail.Text = AppResources.RequiredField;
                 lblerremail.IsVisible = true;
@@ -484,8 +482,7 @@ namespace BookStore.Views
         {
             // This is reached only when eMail, which is txtemail.Text, is non-null, so Trim has a
             // value to work on.
-            bool isvaild = IsValidEmail(txtemail.Text.Trim());
-            if (isvaild)
+            if (IsValidEmail(txtemail.Text.Trim()))
             {
                 return true;
             }

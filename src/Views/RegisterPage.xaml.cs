@@ -158,8 +158,7 @@ namespace BookStore.Views
 
                     // Replacing MainPage drops this page from the stack, so Back cannot return to
                     // sign-up.
-                    TabbedPage homepage = new HomeTabbedPage();
-                    Application.Current.MainPage = new NavigationPage(homepage);
+                    Application.Current.MainPage = new NavigationPage(new HomeTabbedPage());
                 }
 
 
@@ -174,16 +173,14 @@ namespace BookStore.Views
         }
         async System.Threading.Tasks.Task<bool> checkmobile()
         {
-            Customerbll col = new Customerbll();
+            Customerbll cust = new Customerbll();
             //add telephone  code
-            bool isexist = await col.chkmobile("00966" + txtmobile.Text.Trim());
-            return isexist;
+            return await cust.chkmobile("00966" + txtmobile.Text.Trim());
         }
         async System.Threading.Tasks.Task<bool> checkemail()
         {
-            Customerbll col = new Customerbll();
-            bool isexist = await col.chkemail(txtemail.Text.Trim());
-            return isexist;
+            Customerbll cust = new Customerbll();
+            return await cust.chkemail(txtemail.Text.Trim());
         }
         bool isvlaid()
         {

@@ -44,8 +44,7 @@ namespace BookStore.Views
                         filter = null;
                         // Each qualifying keystroke binds a fresh view model, whose Products and
                         // LoadMoreItemsCommand feed the list.
-                        SearchListViewModel s = new SearchListViewModel(this.Navigation,searchtext);
-                        this.BindingContext = s;
+                        this.BindingContext = new SearchListViewModel(this.Navigation,searchtext);
                         stklist.IsVisible = true;
                         busyindicator.IsVisible = false;
 

@@ -163,11 +163,11 @@ namespace bookstore
                 DropDownList bookType = (DropDownList)gvBooks.Rows[i].FindControl("bookType");
                 DropDownList orderType = (DropDownList)gvBooks.Rows[i].FindControl("orderType");
                 TextBox quantityNumber = (TextBox)gvBooks.Rows[i].FindControl("txtQuantity");
-                string empty = quantityNumber.Text.Trim();
+                string quantityText = quantityNumber.Text.Trim();
 
                 // isNumeric returns the text "true" or "false", so the test is a string
                 // comparison. Empty, blank or non-integer text stops the whole loop at this row.
-                if (isNumeric(empty) == "false")
+                if (isNumeric(quantityText) == "false")
                 {
                   LabelEmptyGrid.Text = "Please enter a numeric value quantity for: " + bookTitle + " by " + authors;
                   booleanValid = false;

@@ -20,8 +20,8 @@ namespace BookLibrary
         public void finalPrice(string isbn, string order, int quantity, double totalCost)
         {
             DBConnect objDB = new DBConnect();
-            string count = order == "Rent" ? "QuantityRented" : "QuantityBought";
-            objDB.DoUpdate("UPDATE dbo.Books SET TotalSales = TotalSales + @p0, " + count + " = " + count + " + @p1 WHERE ISBN = @p2",
+            string quantityColumn = order == "Rent" ? "QuantityRented" : "QuantityBought";
+            objDB.DoUpdate("UPDATE dbo.Books SET TotalSales = TotalSales + @p0, " + quantityColumn + " = " + quantityColumn + " + @p1 WHERE ISBN = @p2",
                 totalCost, quantity, isbn);
             objDB.CloseConnection();
         }
