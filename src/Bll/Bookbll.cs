@@ -363,7 +363,7 @@ namespace BookStore.Bll
 
         public async Task<string> InsertBookImages(int ownerid, ObservableCollection<MediaFile> files)
         {
-            // A failed upload answers "err", which the callers store as the placeholder image.
+            // A failed upload answers "err".
             string jsonResult = "err";
             using var multiPartContent = new MultipartFormDataContent();
             for(int i=0;i<files.Count;i++)
@@ -433,7 +433,7 @@ namespace BookStore.Bll
 
         public async Task<string> UpdateBookImages(int ownerid,string urls, ObservableCollection<MediaFile> files)
         {
-            // A failed upload answers "err", which the callers store as the placeholder image.
+            // A failed upload answers "err".
             string jsonResult = "err";
             using var multiPartContent = new MultipartFormDataContent();
             for (int i = 0; i < files.Count; i++)

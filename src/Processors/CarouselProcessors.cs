@@ -1,7 +1,8 @@
 namespace BookStore.Processors
 {
     /// <summary>
-    /// How the carousel draws the item in front: its opacity, rotation and scale factors.
+    /// The front item's opacity, rotation and scale factors, as ShowImgsPage.xaml sets them; the
+    /// carousel takes them but shows its items unchanged.
     /// </summary>
     public class BaseCarouselFrontViewProcessor
     {
@@ -11,7 +12,7 @@ namespace BookStore.Processors
     }
 
     /// <summary>
-    /// How the carousel draws the items behind the front one.
+    /// The same factors for the items behind the front one.
     /// </summary>
     public class BaseCarouselBackViewProcessor
     {

@@ -1,5 +1,4 @@
 using System.Net.Http;
-using System.Net.Http.Headers;
 using System.Text;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
@@ -17,7 +16,7 @@ namespace BookStore.Repository
         public async Task<T> GetAsync<T>(string uri, string authToken = "")
         {
             var request = new HttpRequestMessage(HttpMethod.Get, uri);
-            return await SendAsync<T>(request, authToken);
+            return await SendAsync<T>(request);
         }
 
         public async Task<TR> PostAsync<T, TR>(string uri, T data, string authToken = "")
@@ -26,15 +25,11 @@ namespace BookStore.Repository
             {
                 Content = new StringContent(JsonConvert.SerializeObject(data), Encoding.UTF8, "application/json")
             };
-            return await SendAsync<TR>(request, authToken);
+            return await SendAsync<TR>(request);
         }
 
-        async Task<T> SendAsync<T>(HttpRequestMessage request, string authToken)
+        async Task<T> SendAsync<T>(HttpRequestMessage request)
         {
-            if (!string.IsNullOrEmpty(authToken))
-            {
-                request.Headers.Authorization = new AuthenticationHeaderValue("Bearer", authToken);
-            }
             using (var response = await client.SendAsync(request))
             {
                 response.EnsureSuccessStatusCode();

@@ -8,7 +8,7 @@ namespace BookStore.Style
     {
         public ProductCatalogStyle()
         {
-            // Loads the XAML-defined styles; without this call the dictionary stays empty.
+            // Builds the styles (ProductCatalogStyle.cs); without this call the dictionary stays empty.
             InitializeComponent();
         }
     }

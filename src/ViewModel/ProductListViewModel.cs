@@ -1,6 +1,7 @@
 using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
+using System.Linq;
 using System.Threading.Tasks;
 using BookStore.Bll;
 using BookStore.Constants;
@@ -136,7 +137,7 @@ namespace BookStore.ViewModel
                 }
                 // The total count rides on every book, so it is read from the first one. An empty
                 // non-null result throws here, and the catch leaves the list unchanged.
-                totalItems = res.ToObservableCollection()[0].TotalNo;
+                totalItems = res.First().TotalNo;
                 foreach (var i in res)
                     Products.Add(i);
             }
@@ -154,7 +155,7 @@ namespace BookStore.ViewModel
                 {
                     return;
                 }
-                totalItems = res.ToObservableCollection()[0].TotalNo;
+                totalItems = res.First().TotalNo;
                 foreach (var i in res)
                     Products.Add(i);
             }

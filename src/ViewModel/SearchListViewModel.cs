@@ -7,6 +7,7 @@ using Syncfusion.ListView.XForms;
 using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
+using System.Linq;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 
@@ -192,10 +193,10 @@ namespace BookStore.ViewModel
                 Bookbll bb = new Bookbll();
                 var res = await bb.SearchBooks(srch, index, count);
                 // A null page, even a later one, sets ShownoResult. An empty non-null page throws
-                // at [0], and the catch leaves ShownoResult as it was.
+                // at First(), and the catch leaves ShownoResult as it was.
                 if (res != null)
                 {
-                    totalItems = res.ToObservableCollection()[0].TotalNo;
+                    totalItems = res.First().TotalNo;
                     foreach (var i in res)
                         Products.Add(i);
                     // The flag is recomputed from the reported total after every page, not from
@@ -224,7 +225,7 @@ namespace BookStore.ViewModel
                 {
                     // Same rule as the search path: the total is taken from the first book of the
                     // page.
-                    totalItems = res.ToObservableCollection()[0].TotalNo;
+                    totalItems = res.First().TotalNo;
                     foreach (var i in res)
                         Products.Add(i);
                     if (totalItems == 0)

@@ -30,7 +30,6 @@ namespace BookStore.ViewModel
                 RaisePropertyChanged("IsBusy");
             }
         }
-        public INavigation Navigation { get; set; }
         public event PropertyChangedEventHandler PropertyChanged;
 
         private void RaisePropertyChanged(string name)
@@ -42,7 +41,6 @@ namespace BookStore.ViewModel
         {
             this.Products = new ObservableCollection<Book>();
             LoadMoreItemsCommand = new Command<object>(this.LoadMoreItems, CanLoadMoreItems);
-            Navigation = navigation;
             _ = AddProducts(1, AppConstants.NOofRows);
         }
 

@@ -73,14 +73,12 @@ namespace BookStore.Views
 
                     }
                     else if (!string.IsNullOrEmpty(lblbookimagesurls.Text) && !lblbookimagesurls.Text.Trim().Equals(AppConstants.DefaultImage)){
-                        if (!lblbookimagesurls.Text.Trim().Equals(AppConstants.DefaultImage)) {
-                            if (string.IsNullOrEmpty(BookImageURLs)) {
-                                BookImageURLs = lblbookimagesurls.Text;
-                            }
-                            else
-                            {
-                                BookImageURLs = BookImageURLs + "," + lblbookimagesurls.Text;
-                            }
+                        if (string.IsNullOrEmpty(BookImageURLs)) {
+                            BookImageURLs = lblbookimagesurls.Text;
+                        }
+                        else
+                        {
+                            BookImageURLs = BookImageURLs + "," + lblbookimagesurls.Text;
                         }
                     }
                     else {

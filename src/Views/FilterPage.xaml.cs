@@ -55,8 +55,7 @@ namespace BookStore.Views
             if (IsConnected())
             {
                 // loadfilter is set before the lookups load so that chip selection handlers fired
-                // during loading ignore those changes; it is cleared once restoring has been
-                // started.
+                // during loading ignore those changes; it is cleared once restoring has finished.
                 loadfilter = true;
                 page = p;
                 srchfor = srch;
@@ -109,7 +108,7 @@ namespace BookStore.Views
                 busyindicator1.IsVisible = true;
                 var ob = new ObservableCollection<BookMainClassifiation>();
                 LookUpsBll lkp = new LookUpsBll();
-                // dblstmainclass is filled by LoadMainClass or LoadData; if no lookup loaded it,
+                // dblstmainclass is filled by LoadMainClass; if no lookup loaded it,
                 // this loop throws on null.
                 foreach (BookMainClassifiation s in dblstmainclass)
                 {

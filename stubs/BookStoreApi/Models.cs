@@ -34,7 +34,6 @@ public class Person
     public string Mobile { get; set; }
     public int CityID { get; set; }
     public string City { get; set; }
-    public int CountryID { get; set; }
     public Person Copy() => (Person)MemberwiseClone();
 }
 
@@ -46,7 +45,6 @@ public class BookFilter
     public string Subject { get; set; }
     public string Status { get; set; }
     public string City { get; set; }
-    public string cityname { get; set; }
     public string Schoolname { get; set; }
     public float lessthan { get; set; } = -1;
     public float Greaterthan { get; set; } = -1;
@@ -110,8 +108,6 @@ public class Store
     public List<Notification> Notifications { get; } = new();
     public List<JToken> Logs { get; } = new();
     public List<JToken> Errors { get; } = new();
-    public List<JToken> FeedBacks { get; } = new();
-    public List<JToken> Devices { get; } = new();
 
     int lastId;
     public int NextId() => ++lastId;

@@ -1,6 +1,6 @@
 // Stands in for the phone app's REST server (http://<host>:9092/Api/... and /books/index), written from the
 // client's calls (src/Bll): an in-memory store seeded from BookStoreApi.seed.json; every
-// answer is 200 with JSON (null where there is nothing), shaped as the client's Newtonsoft models read it.
+// /Api/ answer is 200 with JSON (null where there is nothing), shaped as the client's Newtonsoft models read it.
 using System.Net;
 using Microsoft.AspNetCore.StaticFiles;
 using Newtonsoft.Json;
@@ -93,9 +93,9 @@ public static class ApiServer
         app.MapGet("/Api/Lookup/GetGrades", () => Json(store.Grades));
         app.MapGet("/Api/Classifications/GetMainClass", () => Json(store.MainClassifications));
         app.MapGet("/Api/Classifications/GetClass", (int x) => Json(store.Classifications.Where(c => x == 0 || c.MainClassificationID == x)));
-        app.MapGet("/Api/Lookup/SearchSchools", (string srch, int? pageno, int? noofrows) => Json(store.Schools
+        app.MapGet("/Api/Lookup/SearchSchools", (string srch, int pageno, int noofrows) => Json(store.Schools
             .Where(s => s.Contains((srch ?? "").Trim(), StringComparison.OrdinalIgnoreCase))
-            .Skip(Math.Max((pageno ?? 1) - 1, 0) * (noofrows ?? PageSize)).Take(noofrows ?? PageSize)));
+            .Skip(Math.Max(pageno - 1, 0) * noofrows).Take(noofrows)));
 
         // App data, adverts, notifications, logs.
         app.MapGet("/Api/App/GetAppData", () => Json(store.AppData));
@@ -103,10 +103,10 @@ public static class ApiServer
             : store.Advertisements.Select(a => new Advertisement { ImagePath = Url(r, "images/" + a.ImagePath), Title = a.Title })));
         app.MapGet("/Api/Notification/GetNotifications", (string userid) =>
         {
-            var mine = store.Notifications.Where(n => n.UserID == 0 || n.UserID == Int(userid)).Reverse().ToList();
+            var mine = store.Notifications.Where(n => n.UserID == Int(userid)).Reverse().ToList();
             return Json(mine.Count == 0 ? null : mine);
         });
-        foreach (var (path, list) in new[] { ("InserLog", store.Logs), ("InserError", store.Errors), ("InsertFeedBack", store.FeedBacks), ("SaveDvice", store.Devices) })
+        foreach (var (path, list) in new[] { ("InserLog", store.Logs), ("InserError", store.Errors) })
             app.MapPost("/Api/App/" + path, async (HttpRequest r) => { list.Add(await Body<JToken>(r)); return Json(true); });
 
         // Customers.
@@ -130,8 +130,7 @@ public static class ApiServer
             store.Pending.RemoveAll(x => Same(x.Email, p.Email));
             return Json(p.ID);
         });
-        // '+' in an unescaped e-mail arrives as a space.
-        app.MapGet("/Api/Customer/ChkEmailExist", (string email) => Json(store.Customers.Any(c => Same(c.Email, email?.Replace(' ', '+')))));
+        app.MapGet("/Api/Customer/ChkEmailExist", (string email) => Json(store.Customers.Any(c => Same(c.Email, email))));
         app.MapGet("/Api/Customer/ChkMobileExist", (string mob) => Json(store.Customers.Any(c => Same(c.Mobile, mob))));
         app.MapPost("/Api/Customer/GetAccount", async (HttpRequest r) =>
         {
@@ -159,9 +158,9 @@ public static class ApiServer
             c.Password = p.Password.Trim();
             return Json(true);
         });
-        app.MapMethods("/Api/Customer/ForgetPassword", new[] { "GET", "POST" }, async (HttpRequest r) =>
+        app.MapPost("/Api/Customer/ForgetPassword", async (HttpRequest r) =>
         {
-            var email = HttpMethods.IsPost(r.Method) ? (await Body<Person>(r))?.Email : r.Query["email"].ToString().Replace(' ', '+');
+            var email = (await Body<Person>(r))?.Email;
             var c = store.Customers.Find(c => Same(c.Email, email));
             if (c == null) return Json(false);
             app.Logger.LogInformation("ForgetPassword: e-mailed the password of customer {ID} to {Email}", c.ID, c.Email);
@@ -218,10 +217,10 @@ public static class ApiServer
             if (deleted) store.Favourites.RemoveWhere(f => f.Book == bid);
             return Json(deleted);
         });
-        app.MapMethods("/Api/Book/InserCustomerFav", new[] { "GET", "POST" }, (int custid, int bid, bool? fav) =>
+        app.MapGet("/Api/Book/InserCustomerFav", (int custid, int bid, bool fav) =>
         {
             if (Customer(custid) == null || !store.Books.Any(b => b.ID == bid)) return Json(false);
-            if (fav ?? true) store.Favourites.Add((custid, bid)); else store.Favourites.Remove((custid, bid));
+            if (fav) store.Favourites.Add((custid, bid)); else store.Favourites.Remove((custid, bid));
             return Json(true);
         });
 
@@ -238,7 +237,7 @@ public static class ApiServer
             }
             return Json(names.Count == 0 ? "err" : string.Join(",", names));
         }
-        foreach (var path in new[] { "SaveBookImage", "UpdateBookImage", "SaveBookImages", "UpdateBookImages" })
+        foreach (var path in new[] { "SaveBookImage", "UpdateBookImage" })
             app.MapPost("/Api/Book/" + path, Upload);
         app.MapGet("/images/{name}", (string name) =>
         {

@@ -18,7 +18,6 @@ namespace Plugin.HybridWebView.Shared
         readonly Dictionary<string, Action<string>> callbacks = new Dictionary<string, Action<string>>();
         readonly Label page = new Label();
         string source;
-        bool loadPending;
 
         public HybridWebViewControl()
         {
@@ -30,16 +29,13 @@ namespace Plugin.HybridWebView.Shared
 
         public WebViewContentType ContentType { get; set; }
 
-        // The page is fetched on the next turn of the main loop, so a Source set again right after
-        // (as code may do after XAML) is the one fetched.
+        // The page is fetched on the next turn of the main loop.
         public string Source
         {
             get => source;
             set
             {
                 source = value;
-                if (loadPending) return;
-                loadPending = true;
                 Device.BeginInvokeOnMainThread(Load);
             }
         }
@@ -57,7 +53,6 @@ namespace Plugin.HybridWebView.Shared
 
         async void Load()
         {
-            loadPending = false;
             var url = source;
             if (string.IsNullOrEmpty(url)) return;
             try

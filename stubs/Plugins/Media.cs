@@ -42,8 +42,7 @@ namespace Plugin.Media
         static readonly byte[] blankPng = Convert.FromBase64String(
             "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAAAAAA6fptVAAAACklEQVR4nGP4DwABAQEAsTj2FAAAAABJRU5ErkJggg==");
 
-        // A host or test may take the camera away.
-        public bool IsCameraAvailable { get; set; } = true;
+        public bool IsCameraAvailable => true;
         public bool IsTakePhotoSupported => true;
         public bool IsPickPhotoSupported => true;
 

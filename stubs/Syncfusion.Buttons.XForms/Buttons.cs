@@ -166,13 +166,6 @@ namespace Syncfusion.XForms.Buttons
                 radio.CheckedChanged += OnRadioChanged;
         }
 
-        protected override void OnChildRemoved(Element child, int oldLogicalIndex)
-        {
-            base.OnChildRemoved(child, oldLogicalIndex);
-            if (child is SfRadioButton radio)
-                radio.CheckedChanged -= OnRadioChanged;
-        }
-
         void OnRadioChanged(object sender, Xamarin.Forms.CheckedChangedEventArgs e)
         {
             if (e.Value)

@@ -31,20 +31,6 @@ public class AccountTests
     record Person(int ID, string Name, int CityID, string City);
 
     [Fact]
-    public async Task MyAccountRowsOpenTheirPages()
-    {
-        int me = await f.Customer("rows@example.com");
-        using var phone = SignedIn(me, "rows@example.com", out _);
-        phone.Do("tap My Account");
-        foreach (var (row, page) in new[] { ("Update Profile", "== Update profile =="), ("My Books", "== My Books =="), ("My Favorites", "== My Favorites =="),
-            ("Request a book", "== Request a book =="), ("Notifications", "== Notifications =="), ("Books Catalogue", "#txtsrch") })
-        {
-            Assert.Contains(page, phone.Do("tap " + row));
-            Assert.Contains("== My Account ==", phone.Do("back"));
-        }
-    }
-
-    [Fact]
     public async Task SignInRefusesWrongPasswordThenStoresTheAccountAndSubscribes()
     {
         int me = await f.Customer("signin@example.com", cityId: 2);

@@ -36,10 +36,10 @@ public sealed class PhoneFixture : IDisposable
     }
 
     /// <summary>Registers a customer on the server as the sign-up page does and returns its id.</summary>
-    public async Task<int> Customer(string email, string password = "secret1", int cityId = 1)
+    public async Task<int> Customer(string email, int cityId = 1)
     {
         var mobile = "00966" + Random.Shared.Next(500000000, 599999999);
-        var answer = await Api.PostAsJsonAsync("Customer/InsertCustomer", new { Name = "Seller " + email, Email = email, Password = password, Mobile = mobile, CityID = cityId });
+        var answer = await Api.PostAsJsonAsync("Customer/InsertCustomer", new { Name = "Seller " + email, Email = email, Password = "secret1", Mobile = mobile, CityID = cityId });
         return await answer.Content.ReadFromJsonAsync<int>();
     }
 

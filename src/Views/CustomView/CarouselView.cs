@@ -26,15 +26,10 @@ namespace BookStore.Views.CustomView
 
         public CarouselView(BaseCarouselFrontViewProcessor frontViewProcessor, BaseCarouselBackViewProcessor backViewProcessor)
         {
-            FrontViewProcessor = frontViewProcessor;
-            BackViewProcessor = backViewProcessor;
             Children.Add(current);
             AddSwipe(SwipeDirection.Left, 1);
             AddSwipe(SwipeDirection.Right, -1);
         }
-
-        public BaseCarouselFrontViewProcessor FrontViewProcessor { get; }
-        public BaseCarouselBackViewProcessor BackViewProcessor { get; }
 
         public IEnumerable ItemsSource
         {
